@@ -22,7 +22,7 @@ namespace Alpha_Build.Forms
             AddRow(new Eto.Forms.Slider { }, comboBox1, new Eto.Forms.ComboBox() { ToolTip = "Hello Guys", Text = "BOBO", AutoComplete = true }, new Eto.Forms.ColorPicker() { });
             AddSpace();
             AddRow(button1, button2);
-            AddSeparateRow(null, null, null, null, null);
+            AddSeparateRow((Control)null, null, null, null, null);
             BeginHorizontal();
             BeginVertical();
             AddRow(new Label { Text = "Field 1" }, new TextBox { });

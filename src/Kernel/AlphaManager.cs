@@ -96,17 +96,16 @@ namespace Alpha_Build.Kernel
         {
             x.Def.UserDictionary.Clear();
             IDBank.Remove(x.ID);
-            NameBank.Remove(x.Metadata.FullName);
+            NameBank.Remove(x.Name);
         }
 
         private static Prototype AddBlock(InstanceDefinition def)
         {
             var p = new Prototype(def);
             IDBank.Add(def.Id, p);
-            // The name key is the full definition name, prefix included, because
-            // PrototypeName(string) returns its argument as is. Adding a key that is already there
-            // throws.
-            NameBank.Add(PrototypeName(def.Name), p);
+            // The name key is the short name, Prefix removed, as Of(string) is asked. Adding a key
+            // that is already there throws.
+            NameBank.Add(PrototypeName(def), p);
             return p;
         }
 

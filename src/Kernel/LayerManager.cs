@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ApiData;
+using static Alpha_Build.Kernel.ApiData;
 using Rhino;
 using Rhino.Collections;
 using Rhino.DocObjects;
@@ -93,7 +93,7 @@ namespace Alpha_Build.Kernel
 
         public Dictionary<int, S_Layer> SBank { get; set; }
 
-        public double GlobalThicknessScale { get;  set; }
+        public double GlobalThicknessScale { get;  set; } = AlphaManager.GlobalThicknessScale;
 
         /// <summary>
         /// Returns attributes on the document layer for a shared id, creating that layer on first

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ApiData;
+using static Alpha_Build.Kernel.ApiData;
 
 namespace Alpha_Build.Kernel
 {

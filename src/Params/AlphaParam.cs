@@ -41,6 +41,7 @@ namespace Alpha_Build.Params
      public abstract class AlphaSynathParam<T> : AlphaParam<T> where T : class, IGH_Goo
         {
         protected AlphaSynathParam(string desk):base(desk){}
+        public AlphaSynathParam() : this("") { }
         public override GH_Exposure Exposure => GH_Exposure.tertiary;
         protected override Color HexaFillColor => Color.FromArgb(59 , 25 , 25);
     }

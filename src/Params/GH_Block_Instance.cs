@@ -3,7 +3,6 @@
 using System;
 using System.Linq;
 using Alpha_Build.Kernel;
-using Alpha_Build.Params.Util;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using Rhino;
@@ -208,7 +207,7 @@ namespace Alpha_Build.Params
         /// handled by the scale branch above, so the later number and vector branch only serves
         /// vector targets.
         /// </summary>
-        public bool CastTo<TQ>(ref TQ ttrg)
+        public override bool CastTo<TQ>(ref TQ ttrg)
         {
             if (typeof(TQ).IsAssignableFrom(typeof(GH_Guid)))
             {

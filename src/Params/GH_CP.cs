@@ -1,8 +1,7 @@
-using Alpha_Build.AlphaBuild.Adaptor;
-using Alpha_Build.AlphaBuild.Arrangement;
-using Alpha_Build.AlphaBuild.Primitive;
-using Alpha_Build.AlphaBuild.Primitive.Frames;
-using Alpha_Build.AlphaBuild.Topology;
+using Alpha_Build.Kernel;
+using Alpha_Build.Kernel.Arrangement;
+using Alpha_Build.Kernel.Primitive;
+using Alpha_Build.Kernel.Primitive.Frames;
 using Grasshopper.Kernel.Types;
 using Rhino.DocObjects;
 using Rhino.Geometry;
@@ -108,9 +107,9 @@ namespace Alpha_Build.Params
                 target = (TQ)(object)(new GH_Integer(m_value.Id));
                 return true;
             }
-            if (typeof(TQ).IsAssignableFrom(typeof(GH_Proxy)))
+            if (typeof(TQ).IsAssignableFrom(typeof(GH_Prototype)))
             {
-                target = (TQ)(object)(new GH_Proxy(m_value.Proxy.ID));
+                target = (TQ)(object)(new GH_Prototype(m_value.Proxy.ID));
                 return true;
             }
 
@@ -132,7 +131,7 @@ namespace Alpha_Build.Params
             if (cpp.Proxy == null) return false;
             writer.SetString(Termin.Name.ToString(), cpp.Proxy.ToString());
             string keytransform = Termin.Transform.ToString();
-            XY l = cpp.GlobalLocation;
+            XY l = cpp.InsertationNode;
             writer.SetInt32(keytransform, 0, l.X);
             writer.SetInt32(keytransform, 1, l.Y);
             // The orientation is stored as an integer and Read casts it straight back to QTM, so
@@ -148,12 +147,12 @@ namespace Alpha_Build.Params
                 int id = reader.GetInt32(Termin.ID.ToString());
                 string shape = reader.GetString(Termin.Name.ToString());
                 // The proxy is looked up by the name saved in Write; no match makes the read fail.
-                Proxy_Unit p = Proxy_Unit.Of(shape);
+                Prototype p = AlphaManager.Of(shape);
                 if (p == null) return false;
                 string keytransform = Termin.Transform.ToString();
                 XY l = new XY(reader.GetInt32(keytransform, 0), reader.GetInt32(keytransform, 1));
                 QTM o = (QTM)reader.GetInt32(keytransform, 2);
-                m_value = new Instance_Unit(id, p, l, o);
+                m_value = new Instance_Unit(id, l, o, p);
                 return true;
             }
             catch (Exception)

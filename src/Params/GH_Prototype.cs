@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using Alpha_Build.Kernel;
 using Alpha_Build.Kernel.Arrangement;
-using Alpha_Build.Params.Util;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using Rhino;

@@ -28,7 +28,7 @@ namespace Alpha_Build.Params
             }
             if (typeof(Q).IsAssignableFrom(typeof(GH_Transform)))
             {
-                target = (Q)(object)new GH_Transform(m_value.ToTransForm());
+                target = (Q)(object)new GH_Transform(XFromAdapter.ToTransForm(m_value));
                 return true;
             }
             return base.CastTo<Q>(ref target);

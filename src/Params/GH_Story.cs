@@ -1,4 +1,3 @@
-using Alpha_Build.IO;
 using Alpha_Build.Kernel.Arrangement;
 using Alpha_Build.Kernel.Primitive;
 using Alpha_Build.Kernel.Primitive.Frames;

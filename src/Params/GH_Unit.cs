@@ -99,7 +99,7 @@ namespace Alpha_Build.Params
             return base.CastFrom(source);
         }
 
-        public override bool CastTo<Q>(out Q target)
+        public override bool CastTo<Q>(ref Q target)
         {
             
             

@@ -1,4 +1,3 @@
-using Alpha_Build.AlphaBuild.Adaptor;
 using Rhino;
 using Rhino.DocObjects;
 using Rhino.DocObjects.Tables;

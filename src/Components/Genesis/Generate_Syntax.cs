@@ -1,4 +1,4 @@
-using Alpha_Build.AlphaBuild.Topology;
+using Alpha_Build.Kernel.Arrangement;
 using Alpha_Build.Params;
 using Grasshopper.Kernel;
 using System;

@@ -1,12 +1,12 @@
-using Alpha_Build.AlphaBuild.Adaptor;
-using Alpha_Build.AlphaBuild.Debugger;
-using Alpha_Build.AlphaBuild.Primitive.Frames;
-using Alpha_Build.AlphaBuild.Syntax;
+using Alpha_Build.Kernel.Primitive;
+using Alpha_Build.Kernel.Primitive.Frames;
+using Alpha_Build.Kernel.Syntax;
 using Alpha_Build.Params;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Alpha_Build.Components.Genesis
 {
@@ -42,15 +42,15 @@ namespace Alpha_Build.Components.Genesis
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             SyntaxTree o = null;
-            // With nothing connected o stays null and the next statement throws.
-            DA.GetData(0, ref o);
-            var frames = new List<NamedXy>();
+            if (!DA.GetData(0, ref o)) return;
+            var frames = new List<Frame>();
             // Given frames are used only when there is exactly one per proxy table entry;
-            // otherwise Reconstruct gets null.
-            var result = DA.GetDataList(1, frames) && frames.Count == o.ProxyTable.Count
-                ? o.Reconstruct(frames.ToArray())
-                : o.Reconstruct(null);
-            DA.SetDataList(0, result);
+            // otherwise the proxies keep their own sizes.
+            var given = DA.GetDataList(1, frames) && frames.Count == o.ProxyTable.Count;
+            var proxies = o.ProxyTable.Select((p, i) => given ? new SyntaxProxy(frames[i].X, frames[i].Y, p.Name) : new SyntaxProxy(p.X, p.Y, p.Name)).ToList();
+            var result = new SyntaxTree(proxies, o.Select(c => new SyntaxCell(proxies[c.Proxy.Index], c.Orientation, c.Datum)));
+            result.Reconstruct(new XY(0, 0));
+            DA.SetDataList(0, result.Select(c => c.Border));
 
         }
         #endregion

@@ -1,5 +1,4 @@
 using Alpha_Build.Params;
-using Alpha_Build.UTIL;
 using Grasshopper.Kernel;
 using Alpha_Build.Kernel;
 
@@ -37,9 +36,8 @@ namespace Alpha_Build.Components.JSON
 		protected override void SolveInstance(IGH_DataAccess DA)
 		{
 			string    js = ""   ;
-			GH_Proxy proxy = null    ;
 			DA.  GetData(0, ref js)  ;
-			var def = server.InjectProxy(js) ;
+			var def = AlphaManager.InjectPrototpe(new System.Collections.Generic.List<string> { js }, AlphaManager.LM)[0] ;
 			DA.SetData(0, def);
 		}
 

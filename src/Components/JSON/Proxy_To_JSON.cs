@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System.Linq;
 using Alpha_Build.Kernel.Arrangement;
 using Alpha_Build.Params;
 using Grasshopper.Kernel;
@@ -20,7 +20,7 @@ namespace Alpha_Build.Components.JSON
 
 		protected override void RegisterInputParams(GH_InputParamManager pManager)
 		{
-			pManager.AddParameter(new Param_Proxy());
+			pManager.AddParameter(new Param_Prototype());
 		}
 
 		protected override void RegisterOutputParams(GH_OutputParamManager pManager)
@@ -32,13 +32,12 @@ namespace Alpha_Build.Components.JSON
 
 		protected override void SolveInstance(IGH_DataAccess DA)
 		{
-			GH_Proxy proxy = null ;
+			GH_Prototype proxy = null ;
 			DA.GetData(0, ref proxy);
-			List<EncodedProxy> pank = new List<EncodedProxy>();
+			var root = proxy.Value.Encode();
 			// Nested definitions are appended first and the root last, so consumers can create
 			// dependencies before the block that references them.
-			proxy.Value.AddThisTo(pank);
-			DA.SetDataList(0, pank);
+			DA.SetDataList(0, root.STACK.Append(root).Select(i => i.ToString()));
 		}
 	}
 

@@ -1,4 +1,4 @@
-using Alpha_Build.AlphaBuild.Adaptor;
+using Alpha_Build.Kernel.Primitive;
 using Alpha_Build.Params;
 using Grasshopper.Kernel;
 using Rhino.Geometry;

@@ -1,4 +1,5 @@
-using Alpha_Build.AlphaBuild.Adaptor;
+using Alpha_Build.Kernel;
+using Alpha_Build.Kernel.Primitive;
 using Alpha_Build.Params;
 using Grasshopper.Kernel;
 using Rhino;
@@ -137,7 +138,7 @@ namespace Alpha_Build.Components.Tool
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            var units = Server.AlphaUnits();
+            var units = AlphaManager.AlphaUnits();
             DA.SetDataList(0, units);
         }
         #endregion

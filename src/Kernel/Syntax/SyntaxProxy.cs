@@ -62,7 +62,7 @@ public class SyntaxProxy : XY, IComparable<SyntaxProxy>
     /// Writes whole centimetres, so a code produced by Code can be parsed back by the string
     /// constructor.
     /// </summary>
-    private int CM(int x) => (Demodularize(x) * 100d).Round();
+    private int CM(int x) => (x.Demodularize() * 100d).Round();
     public string Code => $"{Name}|{CM(X)}x{CM(Y)}";
     public override string ToString() => Code;
 

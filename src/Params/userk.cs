@@ -1,0 +1,12 @@
+namespace Alpha_Build.Params
+{
+    /// <summary>
+    /// The user record the local service stores.
+    /// </summary>
+    public class userk
+    {
+        public string machine;
+        public string name;
+        public string type;
+    }
+}
