@@ -28,7 +28,7 @@ namespace Alpha_Build.Components.Genesis
         protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)
         {
             pManager.AddGenericParameter("Syntax", "", "");
-            pManager.RegisterParam(new Param_Frame(), "Proxy Frames");
+            pManager.RegisterParam(new Param_Frame(), "Proxy Frames", "", "", GH_ParamAccess.list);
             pManager[1].Optional = true;
 
         }
