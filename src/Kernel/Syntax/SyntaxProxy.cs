@@ -11,7 +11,7 @@ public class SyntaxProxy : XY, IComparable<SyntaxProxy>
     /// Matches "core|WxH", for example "A|350x420"; a name holding other characters such as '-'
     /// fails to match.
     /// </summary>
-    private static readonly Regex ProxyParser = new Regex(@"(?<core>\w+)\|(?<x>\d+)x(?<y>\d+)");
+    private static readonly Regex ProxyParser = new Regex(@"^(?<core>\w+)\|(?<x>\d+)x(?<y>\d+)$");
     public string Name;
     public int Index;
 
