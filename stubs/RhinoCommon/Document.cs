@@ -71,6 +71,20 @@ namespace Rhino
             return doc;
         }
 
+        /// <summary>
+        /// The host's way to open a file (File > Open). This stand-in reads no 3dm files, so the
+        /// opened document starts empty; it becomes active and EndOpenDocument is raised.
+        /// </summary>
+        public static RhinoDoc Open(string filePath, out bool wasAlreadyOpen)
+        {
+            UI.EtoStandInPlatform.Start();
+            var doc = new RhinoDoc();
+            active = doc;
+            wasAlreadyOpen = false;
+            RhinoApp.Raise(EndOpenDocument, null, new DocumentOpenEventArgs(doc, false, false));
+            return doc;
+        }
+
         public ObjectTable Objects { get; }
         public InstanceDefinitionTable InstanceDefinitions { get; }
         public LayerTable Layers { get; }

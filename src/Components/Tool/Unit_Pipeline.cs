@@ -138,6 +138,8 @@ namespace Alpha_Build.Components.Tool
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
+            // The list is fresh now; the next Alpha change sets the flag again.
+            m_expired = false;
             var units = AlphaManager.AlphaUnits();
             DA.SetDataList(0, units);
         }
