@@ -43,9 +43,10 @@ namespace Alpha_Build.Components.Misc
 		protected override void SetData(IGH_DataAccess DA)
 			{
 			// Expects Resp to be a JSON array of user records; each name goes to the first output.
+			// A failed call leaves Resp empty: no names, and err tells why.
 			userk[] es = JsonConvert.DeserializeObject<userk[]>(Resp);
-			DA.SetDataList(0,es.Select(i => i.name).ToArray());
-			DA.SetData(1,Resp);
+			DA.SetDataList(0,es?.Select(i => i.name).ToArray());
+			DA.SetData(1,URL);
 			DA.SetData(2,ERR);            //------------------------------------------------------------------------------
 			
 			}
