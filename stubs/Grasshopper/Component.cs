@@ -113,7 +113,6 @@ namespace Grasshopper.Kernel
             }
 
             public IGH_Param this[int index] => m_params[index];
-            public int ParamCount => m_params.Count;
 
             public int AddParameter(IGH_Param param)
             {
@@ -157,8 +156,6 @@ namespace Grasshopper.Kernel
                 => AddGenericParameter(name, nickname, description, access);
             public void Register_StringParam(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item)
                 => AddTextParameter(name, nickname, description, access);
-            public void Register_BooleanParam(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item)
-                => AddBooleanParameter(name, nickname, description, access);
             public void Register_PointParam(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item)
                 => AddPointParameter(name, nickname, description, access);
             public void Register_LineParam(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item)

@@ -14,7 +14,6 @@ namespace Grasshopper.Kernel.Data
 
         public GH_Path(params int[] args) { m_indices = (int[])(args ?? new int[0]).Clone(); }
 
-        public int[] Indices => (int[])m_indices.Clone();
         public int Length => m_indices.Length;
         public int this[int index] => m_indices[index];
 
@@ -96,11 +95,8 @@ namespace Grasshopper
         readonly List<GH_Path> m_paths = new List<GH_Path>();
         readonly Dictionary<GH_Path, List<T>> m_branches = new Dictionary<GH_Path, List<T>>();
 
-        public int BranchCount => m_paths.Count;
         public int DataCount => m_branches.Values.Sum(b => b.Count);
         public IList<GH_Path> Paths => m_paths.AsReadOnly();
-
-        public List<T> Branch(GH_Path path) => m_branches.TryGetValue(path, out var b) ? b : null;
 
         public void EnsurePath(GH_Path path)
         {

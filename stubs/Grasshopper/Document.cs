@@ -80,9 +80,6 @@ namespace Grasshopper.Kernel
 
         public bool Locked { get; set; }
 
-        public GH_RuntimeMessageLevel RuntimeMessageLevel =>
-            m_messages.Where(m => m.Value.Count > 0).Select(m => m.Key).DefaultIfEmpty(GH_RuntimeMessageLevel.Blank).Max();
-
         public void AddRuntimeMessage(GH_RuntimeMessageLevel level, string text)
         {
             lock (m_messages)
@@ -112,7 +109,6 @@ namespace Grasshopper.Kernel
         GH_DocumentContext m_context = GH_DocumentContext.Unknown;
 
         public IList<IGH_DocumentObject> Objects => m_objects.AsReadOnly();
-        public int ObjectCount => m_objects.Count;
         /// <summary>A disabled document does not solve its objects.</summary>
         public bool Enabled { get; set; } = true;
         public GH_ProcessStep SolutionState { get; internal set; } = GH_ProcessStep.PostProcess;

@@ -105,7 +105,6 @@ namespace Rhino.Geometry
         public double Length => T1 - T0;
         public double Mid => 0.5 * (T0 + T1);
         public bool IsValid => RhinoMath.IsValidDouble(T0) && RhinoMath.IsValidDouble(T1);
-        public double ParameterAt(double t) => (1 - t) * T0 + t * T1;
 
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "{0},{1}", T0, T1);
     }
@@ -127,7 +126,6 @@ namespace Rhino.Geometry
 
         public static Plane WorldXY => new Plane(Point3d.Origin, Vector3d.XAxis, Vector3d.YAxis);
         public static Plane WorldYZ => new Plane(Point3d.Origin, Vector3d.YAxis, Vector3d.ZAxis);
-        public static Plane WorldZX => new Plane(Point3d.Origin, Vector3d.ZAxis, Vector3d.XAxis);
         public static Plane Unset => new Plane { Origin = Point3d.Unset, XAxis = Vector3d.Unset, YAxis = Vector3d.Unset, ZAxis = Vector3d.Unset };
 
         public bool IsValid => Origin.IsValid && XAxis.IsValid && YAxis.IsValid && !XAxis.IsZero && !YAxis.IsZero;

@@ -71,7 +71,6 @@ namespace Rhino.Geometry
     {
         private readonly Curve[] region;
         internal CurveBooleanRegions(Curve[] curves) { region = curves; }
-        public int RegionCount => 1;
         public Curve[] RegionCurves(int regionIndex) => regionIndex == 0 ? region : throw new IndexOutOfRangeException();
     }
 

@@ -108,7 +108,6 @@ namespace Rhino.DocObjects
         }
 
         /// <summary>0 when not selected, 1 when selected.</summary>
-        public int IsSelected(bool checkSubObjects) => Selected ? 1 : 0;
     }
 
     public class InstanceObject : RhinoObject
