@@ -40,9 +40,7 @@ namespace Grasshopper.Kernel
         string Category { get; set; }
         string SubCategory { get; set; }
         Guid ComponentGuid { get; }
-        Guid InstanceGuid { get; }
         GH_Exposure Exposure { get; }
-        Bitmap Icon_24x24 { get; }
         GH_Document OnPingDocument();
         void AddedToDocument(GH_Document document);
         void RemovedFromDocument(GH_Document document);
@@ -58,10 +56,8 @@ namespace Grasshopper.Kernel
             : base(name, nickname, description, category, subcategory) { }
 
         public abstract Guid ComponentGuid { get; }
-        public Guid InstanceGuid { get; } = Guid.NewGuid();
         public virtual GH_Exposure Exposure => GH_Exposure.primary;
         protected virtual Bitmap Icon => null;
-        public Bitmap Icon_24x24 => Icon;
 
         public virtual GH_Document OnPingDocument() => m_document;
         public virtual void AddedToDocument(GH_Document document) { }

@@ -19,7 +19,6 @@ namespace Grasshopper.Kernel
         Type Type { get; }
         string TypeName { get; }
         IGH_Structure VolatileData { get; }
-        int VolatileDataCount { get; }
         void AddVolatileData(GH_Path path, int index, object data);
         void AddVolatileDataList(GH_Path path, IEnumerable list);
         void ClearData();
@@ -47,7 +46,6 @@ namespace Grasshopper.Kernel
         public Type Type => typeof(T);
         public virtual string TypeName => typeof(T).Name;
         public IGH_Structure VolatileData => m_data;
-        public int VolatileDataCount => m_data.DataCount;
 
         public override GH_Document OnPingDocument() => m_owner?.OnPingDocument() ?? base.OnPingDocument();
 
