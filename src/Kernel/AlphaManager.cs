@@ -74,9 +74,9 @@ namespace Alpha_Build.Kernel
         {
             // A miss builds and caches a prototype; Definition throws when no definition with the
             // prefixed name exists.
-            if (!NameBank.ContainsKey(name))
+            if (!NameBank.ContainsKey(Prefix + name))
                 return AddBlock(name);
-            return NameBank[name];
+            return NameBank[Prefix + name];
         }
 
         public static Prototype Of(Guid id)
@@ -96,16 +96,17 @@ namespace Alpha_Build.Kernel
         {
             x.Def.UserDictionary.Clear();
             IDBank.Remove(x.ID);
-            NameBank.Remove(x.Name);
+            NameBank.Remove(x.Metadata.FullName);
         }
 
         private static Prototype AddBlock(InstanceDefinition def)
         {
             var p = new Prototype(def);
             IDBank.Add(def.Id, p);
-            // The name key is the short name, Prefix removed, as Of(string) is asked. Adding a key
-            // that is already there throws.
-            NameBank.Add(PrototypeName(def), p);
+            // The name key is the full definition name, prefix included, because
+            // PrototypeName(string) returns its argument as is. Adding a key that is already there
+            // throws.
+            NameBank.Add(PrototypeName(def.Name), p);
             return p;
         }
 
