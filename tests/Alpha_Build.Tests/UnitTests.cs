@@ -44,17 +44,21 @@ namespace Alpha_Build.Tests
             var doc = await Host.NewDoc();
             var def = Host.Block(doc, "Pipe", 600, 300);
             Host.Place(doc, def, Transform.Translation(900, 300, 0));
+            // An ordinary block is listed beside the Alpha one.
+            var chair = doc.InstanceDefinitions.Add("Chair", "", Point3d.Origin, new[] { new Rectangle3d(Plane.WorldXY, 300, 300).ToNurbsCurve() }, new[] { new ObjectAttributes() });
+            doc.Objects.AddInstanceObject(chair, Transform.Translation(300, 0, 0), new ObjectAttributes());
             var gh = new GH_Document();
             var pipe = new Unit_Pipeline();
             gh.AddObject(pipe, true);
             try
             {
-                Assert.Equal(new[] { ("Pipe", 3, 1, 0) }, Listed(pipe));
+                Assert.Equal(new[] { ("AlphaBuild Pipe", 3, 1, 0), ("Chair", 1, 0, 0) }, Listed(pipe));
+                Assert.Empty(pipe.RuntimeMessages(GH_RuntimeMessageLevel.Error));
 
                 Host.Place(doc, def, Transform.Translation(1500, 600, 0) * Transform.Rotation(Math.PI / 2, Point3d.Origin) * Transform.Mirror(Plane.WorldYZ));
-                Assert.Single(Host.Outputs(pipe)[0]);
+                Assert.Equal(2, Host.Outputs(pipe)[0].Count);
                 Undo(doc);
-                Assert.Equal(new[] { ("Pipe", 3, 1, 0), ("Pipe", 5, 2, new QTM(QM.B, true).Value) }, Listed(pipe));
+                Assert.Equal(new[] { ("AlphaBuild Pipe", 3, 1, 0), ("Chair", 1, 0, 0), ("AlphaBuild Pipe", 5, 2, new QTM(QM.B, true).Value) }, Listed(pipe));
 
                 // A change to no Alpha block, or one while the document is locked, solves nothing.
                 var listed = Host.Outputs(pipe)[0][0];
@@ -84,9 +88,9 @@ namespace Alpha_Build.Tests
             var building = new Building(units.Select(u => u.Value).ToArray());
             var lines = Host.Solve(new Connection_Lines(), units, new GH_Building(building))[0].Cast<GH_Line>()
                 .Select(l => new[] { (l.Value.From.X, l.Value.From.Y), (l.Value.To.X, l.Value.To.Y) }.OrderBy(p => p).ToArray())
-                .Select(l => (l[0], l[1])).Distinct().OrderBy(l => l).ToList();
+                .Select(l => (l[0], l[1])).OrderBy(l => l).ToList();
 
-            // The two units that only touch at a corner are not joined.
+            // One line for each adjacent pair; the two units that only touch at a corner are not joined.
             Assert.Equal(new[] { ((300.0, 150.0), (300.0, 450.0)), ((300.0, 150.0), (900.0, 150.0)) }, lines);
         }
 
@@ -240,7 +244,7 @@ namespace Alpha_Build.Tests
 
         private static (string, int, int, int)[] Listed(GH_Component pipe)
             => Host.Outputs(pipe)[0].Cast<GH_Unit>()
-                .Select(u => (u.Value.Proxy.Name, u.Value.Anchor.X, u.Value.Anchor.Y, u.Value.Orientation.Value)).ToArray();
+                .Select(u => (u.Value.Proxy.Def.Name, u.Value.Anchor.X, u.Value.Anchor.Y, u.Value.Orientation.Value)).ToArray();
 
         /// <summary>An undo record ends as a command does.</summary>
         private static void Undo(RhinoDoc doc) => doc.EndUndoRecord(doc.BeginUndoRecord("test"));

@@ -16,6 +16,7 @@ namespace Alpha_Build.Kernel.Topology
         {
             // Only a pair not already matched gets a new Adjacency; otherwise the existing
             // connection's Adjacency is reused.
+            HemiEdge.Match(a, b, this);
             neo = !ReferenceEquals(a.HemiPair.MatchPair, b.HemiPair);
             Ad = neo ? new Adjacency(this) : a.HemiPair.Connection.Ad;
             if (a.DatumOrder < b.DatumOrder)
