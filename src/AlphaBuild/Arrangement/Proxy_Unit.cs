@@ -40,14 +40,18 @@ namespace Alpha_Build.AlphaBuild.Arrangement
 
         /// <summary>
         /// Definitions whose names don't match the format are registered, which rescales and
-        /// renames the block before Size and Center are read from the fit box.
+        /// renames the block; the fit box is then read again, so Size and Center are the scaled ones.
         /// </summary>
         private Proxy_Unit(InstanceDefinition def)
         {
             Def = def;
             NamedCore = new ProxyNamer(Def.Name);
             FitBox = AlphaExtend.GetBoundingBox(Def.GetObjects(), true);
-            if (!NamedCore.Matched) NamedCore = Register();
+            if (!NamedCore.Matched)
+            {
+                NamedCore = Register();
+                FitBox = AlphaExtend.GetBoundingBox(Def.GetObjects(), true);
+            }
             Size = FitBox.ToFrame();
             Center = this.FitBox.PointAt(.5, .5, 0);
         }
