@@ -55,7 +55,20 @@ namespace Alpha_Build.AlphaBuild.Primitive
             return true;
         }
 
-        public void Translate(XY anchor) => Keys.ToList()
-           .ForEach(i => i.Translate(anchor));
+        /// <summary>
+        /// Keys are mutable XY objects whose hash changes when moved, so the dictionary is emptied
+        /// and refilled after the shift.
+        /// </summary>
+        public void Translate(XY anchor)
+        {
+            var pairs = this.ToList();
+            Clear();
+            foreach (var kv in pairs)
+            {
+                kv.Key.Translate(anchor);
+                kv.Value.Key.Translate(anchor);
+                Add(kv.Key, kv.Value);
+            }
+        }
     }
 }
