@@ -105,7 +105,7 @@ namespace Alpha_Build.AlphaBuild.Primitive
         public static explicit operator QTM(int rotary)
         {
             var rot = rotary % 8;
-            if (rotary < 0)
+            if (rot < 0)
                 rot += 8;
             return QArray[rot];
         }
@@ -201,10 +201,10 @@ namespace Alpha_Build.AlphaBuild.Primitive
         public Vector3d[] ToScaledVectors() => ToScaledVectors(1);
 
         /// <summary>
-        /// Corner i of the result is this corner at q.GetInstanceQ(i).
+        /// Corner i of the result is a copy of this corner at q.GetInstanceQ(i).
         /// </summary>
         public QuadCorner Cycled(QTM q) => new QuadCorner(QM.Collection
-           .Select(i => this[q.GetInstanceQ(i)]).ToArray()
+           .Select(i => new XY(this[q.GetInstanceQ(i)])).ToArray()
         );
 
         public QuadCorner Transfomed(QTM q, XY zeroNode)
