@@ -21,7 +21,7 @@ namespace Alpha_Build.AlphaBuild.Targets
             get
             {
                 var qa = Owner.Orientation;
-                return new Primitive.Octon(qa.GetPanelQ(OctoNode.Side), qa.Flip == OctoNode.Alternate);
+                return new Primitive.Octon(qa.GetPanelQ(OctoNode.Side), qa.Flip != OctoNode.Alternate);
             }
 
         }
