@@ -51,7 +51,7 @@ namespace Alpha_Build.AlphaBuild.Syntax
             get => id;
             set
             {
-                if (id > 127)
+                if (value > 127)
                     throw new Exception("Order can not be grater than 254");
                 id = value;
             }
@@ -62,7 +62,7 @@ namespace Alpha_Build.AlphaBuild.Syntax
             get => _unitIndex;
             set
             {
-                if (id > 31)
+                if (value > 31)
                     throw new Exception("Internal_Cell Order can not be grater than 31");
                 _unitIndex = value;
             }
