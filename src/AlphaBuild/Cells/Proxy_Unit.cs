@@ -103,7 +103,7 @@ namespace Alpha_Build.AlphaBuild.Cells
             double scaleY = AlphaExtend.GetModularScale(delta.Y, out var y);
             // The block is first moved so its bounding box minimum sits at the origin, then scaled
             // in X and Y about the origin; height is not scaled.
-            Transform transform = Transform.Scale(Plane.WorldXY, scaleX, scaleY, 1) * Transform.Translation(-fitBox.Min);
+            Transform transform = Transform.Scale(Plane.WorldXY, scaleX, scaleY, 1) * Transform.Translation((Vector3d)(-fitBox.Min));
             Server.TransformBlock(DEF, transform);
             Match m = proxyname.Match(DEF.Name);
             namedCore = m.Groups["core"].Success ? m.Groups["core"].Value : Regex.Replace(DEF.Name, @"[\s-]", "");
@@ -128,7 +128,7 @@ namespace Alpha_Build.AlphaBuild.Cells
             Vector3d delta = fitBox.Diagonal;
             double scaleX = AlphaExtend.GetModularScale(delta.X, out var x);
             double scaleY = AlphaExtend.GetModularScale(delta.Y, out var y);
-            Transform transform = Transform.Scale(Plane.WorldXY, scaleX, scaleY, 1) * Transform.Translation(-fitBox.Min);
+            Transform transform = Transform.Scale(Plane.WorldXY, scaleX, scaleY, 1) * Transform.Translation((Vector3d)(-fitBox.Min));
             Server.TransformBlock(def, transform);
             System.Text.RegularExpressions.Group group = proxyname.Match(def.Name).Groups["core"];
             string core = group.Success ? group.Value : Regex.Replace(def.Name, @"[\s-]", "");
