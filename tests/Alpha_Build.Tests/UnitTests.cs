@@ -86,12 +86,14 @@ namespace Alpha_Build.Tests
                 .Select(p => new GH_Unit(Host.Place(doc, def, Transform.Translation(p.Item1, p.Item2, 0)))).ToArray();
 
             var building = new Building(units.Select(u => u.Value).ToArray());
-            var lines = Host.Solve(new Connection_Lines(), units, new GH_Building(building))[0].Cast<GH_Line>()
-                .Select(l => new[] { (l.Value.From.X, l.Value.From.Y), (l.Value.To.X, l.Value.To.Y) }.OrderBy(p => p).ToArray())
-                .Select(l => (l[0], l[1])).OrderBy(l => l).ToList();
+            var outputs = Host.Solve(new Connection_Lines(), units, new GH_Building(building));
 
             // One line for each adjacent pair; the two units that only touch at a corner are not joined.
-            Assert.Equal(new[] { ((300.0, 150.0), (300.0, 450.0)), ((300.0, 150.0), (900.0, 150.0)) }, lines);
+            // The visible second output shows the same lines as the hidden first.
+            foreach (var output in outputs.Take(2))
+                Assert.Equal(new[] { ((300.0, 150.0), (300.0, 450.0)), ((300.0, 150.0), (900.0, 150.0)) }, output.Cast<GH_Line>()
+                    .Select(l => new[] { (l.Value.From.X, l.Value.From.Y), (l.Value.To.X, l.Value.To.Y) }.OrderBy(p => p).ToArray())
+                    .Select(l => (l[0], l[1])).OrderBy(l => l).ToList());
         }
 
         [Fact]

@@ -49,8 +49,7 @@ namespace Alpha_Build.Components.Tool
             // Reads only the first entry of the building's list, so an empty building throws here.
             var edges = building.Value[0].Adjacencies.Select(i => new Line(i.Bingo.A.UnitCenter(), i.Bingo.B.UnitCenter()));
             DA.SetDataList(0, edges);
-            // Both ends are A's centre, so every line in this output has zero length.
-            DA.SetDataList(1, building.Value[0].Adjacencies.Select(i => new Line(i.Bingo.A.UnitCenter(), i.Bingo.A.UnitCenter())));
+            DA.SetDataList(1, building.Value[0].Adjacencies.Select(i => new Line(i.Bingo.A.UnitCenter(), i.Bingo.B.UnitCenter())));
         }
         List<GH_Unit> units;
         #region Menu
