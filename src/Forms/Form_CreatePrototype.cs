@@ -39,8 +39,7 @@ namespace Alpha_Build.Forms
         private void Button_Click(object sender, System.EventArgs e)
         {
 
-            // The text typed into nameTextBox is not passed on; the click only calls CreateUser.
-            AlphaManager.CreateUser();
+            AlphaManager.CreateUser(nameTextBox.Text);
         }
     }
 }

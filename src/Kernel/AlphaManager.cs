@@ -402,7 +402,9 @@ namespace Alpha_Build.Kernel
             ResetPrototypes();
         }
 
-        public static void CreateUser()
+        public static void CreateUser() => CreateUser(null);
+
+        public static void CreateUser(string name)
         {
             string midentity = Settings.Default.Registration;
             if (!string.IsNullOrEmpty(midentity))
@@ -415,7 +417,7 @@ namespace Alpha_Build.Kernel
             }
 
             // Cancelling the edit box posts nothing.
-            if (!ShowEditBox("S_User Registration", "Please Enter Your Name:", null, false, out var name)) return;
+            if (string.IsNullOrEmpty(name) && !ShowEditBox("S_User Registration", "Please Enter Your Name:", null, false, out name)) return;
 
             ApiHelper.PostUser(RetriveMAC(), name);
         }

@@ -1,5 +1,7 @@
 using Alpha_Build.Forms;
 using Alpha_Build.Kernel;
+using Alpha_Build.Properties;
+using Newtonsoft.Json.Linq;
 using Rhino.Geometry;
 using Rhino.UI;
 using System;
@@ -79,6 +81,23 @@ namespace Alpha_Build.Tests
             // registered); end of input answers No / cancels, so nothing is posted.
             var output = Console(push.PerformClick, "");
             Assert.Matches(@"\[(S_User Registration\] Please Enter Your Name:|Registering\] You have already been registered)", output);
+
+            // A name typed into the form is the one registered, without asking for it again.
+            var before = Settings.Default.Registration;
+            var name = "Form-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            try
+            {
+                Settings.Default.Registration = "";
+                form.Children.OfType<Eto.Forms.TextBox>().Single().Text = name;
+                Assert.DoesNotContain("Please Enter Your Name", Console(push.PerformClick, ""));
+                await Host.Until(() => Settings.Default.Registration != "");
+                Assert.Equal(name, (string)JObject.Parse(Settings.Default.Registration)["name"]);
+            }
+            finally
+            {
+                Settings.Default.Registration = before;
+                Settings.Default.Save();
+            }
         }
 
         [Fact]
