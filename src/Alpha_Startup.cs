@@ -36,7 +36,11 @@ namespace Alpha_Build
                 // This cast assumes the editor's first control holds the toolbar as its second
                 // child. Any other layout throws an InvalidCastException here.
                 ToolStrip simToolstrip = (ToolStrip)Instances.DocumentEditor.Controls[0].Controls[1];
-                _ = simToolstrip.Items.Find("alpha-build", false).Length;
+                if (simToolstrip.Items.Find("alpha-build", false).Length == 0)
+                {
+                    AddMenu();
+                    AddButton();
+                }
             }
             else
             {
@@ -71,6 +75,7 @@ namespace Alpha_Build
             // A menu that already exists is not added a second time.
             if (mnu.Any())
             {
+                menuStrip.ResumeLayout(false);
                 return;
             }
 
@@ -264,11 +269,10 @@ namespace Alpha_Build
 
         public static Bitmap Base64ToBitmap(string base64String)
         {
-            // Input that is not valid base64 throws a FormatException.
-            using (MemoryStream ms = new MemoryStream(Convert.FromBase64String(base64String)))
-            {
-                return new Bitmap(ms);
-            }
+            // Input that is not valid base64 throws a FormatException. The stream stays open: GDI+
+            // reads from it for the bitmap's whole lifetime.
+            MemoryStream ms = new MemoryStream(Convert.FromBase64String(base64String));
+            return new Bitmap(ms);
         }
     }
 
