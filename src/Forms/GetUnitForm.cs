@@ -15,6 +15,7 @@ namespace Alpha_Build.Forms
             SuspendLayout();
             // listBox1
             listBox1.TabIndex = 0;
+            AddRow(listBox1);
 
             // GetUnitForm
             ClientSize = new Eto.Drawing.Size(482, 409);

@@ -24,7 +24,7 @@ namespace Alpha_Build.Components.Decompose
 			pManager.RegisterParam(new Param_XY())  ;
 			pManager.Register_TransformParam("XForm", "", "", GH_ParamAccess.item);
 			pManager	.RegisterParam(new Param_Frame(){
-			         NickName = Name = "Bound", 
+			         NickName = "Bound", Name = "Bound", 
 			});
 			pManager.Register_PointParam("", "Point", "", GH_ParamAccess.list)  ;
 			pManager.Register_GenericParam("AdjacencyFuse", "", "", GH_ParamAccess.item)  ;
