@@ -118,16 +118,15 @@ namespace Alpha_Build.Params
             else if (source is GH_Block_Instance)
             {
             }
-            else
+            else if (source is GH_BlockDef other && other.Value != null)
             {
-                // This branch reloads the current Value by its own Id and ignores source; it
-                // throws when Value is null.
-                Initialaze(Value.Id);
+                // Another wrapper gives its definition, and the box is computed again from it.
+                Initialaze(other.Value);
                 return true;
             }
 
-            // Reached only for GH_Block_Instance sources; the cast below yields null for them, so
-            // this returns false.
+            // Any other goo, a GH_Block_Instance among them, is no GH_BlockDef, so the cast below
+            // yields null and this returns false.
             if (!(source is IGH_Goo)) return base.CastFrom(source);
 
             Value = (source as GH_BlockDef)?.Value;

@@ -81,7 +81,7 @@ namespace Alpha_Build.Params
 
         /// <summary>
         /// The definition wrapper is created on first use from the parent definition id and then
-        /// cached. Replacing Value does not clear it, so a copy can keep the old definition.
+        /// cached until Value is replaced.
         /// </summary>
         public GH_BlockDef DEF => _definition ?? (_definition = new GH_BlockDef(Value.ParentIdefId));
        
@@ -111,8 +111,7 @@ namespace Alpha_Build.Params
         }
 
         /// <summary>
-        /// Setting Value also overwrites ReferenceID with the parent definition id, not a document
-        /// object id.
+        /// Setting Value drops the document reference and the cached definition.
         /// </summary>
         public override InstanceReferenceGeometry Value
         {
@@ -120,7 +119,8 @@ namespace Alpha_Build.Params
             set
             {
                 m_value = value;
-                ReferenceID = value?.ParentIdefId ?? Guid.Empty;
+                ReferenceID = Guid.Empty;
+                _definition = null;
             }
         }
         public override bool IsGeometryLoaded => m_value != null;
@@ -172,7 +172,7 @@ namespace Alpha_Build.Params
         {
         }
 
-        public BoundingBox ClippingBox => Value.GetBoundingBox(false);
+        public BoundingBox ClippingBox => Boundingbox;
 
         public override object ScriptVariable()
         {
@@ -329,6 +329,7 @@ namespace Alpha_Build.Params
         private void InitByObject(InstanceObject i)
         {
             ReferenceID = i.Id;
+            m_value = i.Geometry as InstanceReferenceGeometry;
         }
 
         /// <summary>
@@ -428,11 +429,17 @@ namespace Alpha_Build.Params
         }
 
         /// <summary>
-        /// Only the id is saved. After reading, the geometry must be reloaded from the document.
+        /// A referenced instance saves only its id; after reading, the geometry must be reloaded
+        /// from the document. One without a reference saves its definition id and transform.
         /// </summary>
         public override bool Write(GH_IO.Serialization.GH_IWriter writer)
         {
             writer.SetGuid("RefID", ReferenceID);
+            if (ReferenceID != Guid.Empty || m_value == null) return true;
+            writer.SetGuid("DefID", m_value.ParentIdefId);
+            var x = m_value.Xform;
+            var m = new[] { x.M00, x.M01, x.M02, x.M03, x.M10, x.M11, x.M12, x.M13, x.M20, x.M21, x.M22, x.M23, x.M30, x.M31, x.M32, x.M33 };
+            for (int i = 0; i < m.Length; i++) writer.SetDouble("Xform", i, m[i]);
             return true;
         }
         public override bool Read(GH_IO.Serialization.GH_IReader reader)
@@ -440,6 +447,16 @@ namespace Alpha_Build.Params
             try
             {
                 ReferenceID = reader.GetGuid("RefID");
+                if (reader.ItemExists("DefID"))
+                {
+                    double m(int i) => reader.GetDouble("Xform", i);
+                    var x = new Transform
+                    {
+                        M00 = m(0), M01 = m(1), M02 = m(2), M03 = m(3), M10 = m(4), M11 = m(5), M12 = m(6), M13 = m(7),
+                        M20 = m(8), M21 = m(9), M22 = m(10), M23 = m(11), M30 = m(12), M31 = m(13), M32 = m(14), M33 = m(15)
+                    };
+                    m_value = new InstanceReferenceGeometry(reader.GetGuid("DefID"), x);
+                }
                 return true;
             }
             catch (Exception e)

@@ -37,7 +37,7 @@ namespace Alpha_Build.Params
         /// Shallow copy: the duplicate shares the same Instance_Unit as this goo.
         /// </summary>
         public override IGH_Goo Duplicate() => this.MemberwiseClone() as IGH_Goo;
-        public override string ToString() => m_value?.Proxy.ToString() ?? "CPP";
+        public override string ToString() => m_value?.Proxy?.ToString() ?? "CPP";
 
         Point3d[] Vertexis => m_value.Vertices.ToPoints();
         Point3d[] Corners => m_value.Corners.ToPoints();

@@ -59,6 +59,7 @@ namespace Alpha_Build.Params
 
         public override bool Write(GH_IO.Serialization.GH_IWriter writer)
         {
+            if (Value == null) return false;
             writer.SetString("BlockName", Value.ToString());
             return true;
         }

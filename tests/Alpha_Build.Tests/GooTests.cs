@@ -220,5 +220,30 @@ namespace Alpha_Build.Tests
             Assert.Equal(new QTM(7), Into(param, new GH_Transform(turnedMirror)).Value);
             Assert.Equal(new QTM(1), Into(param, new GH_Transform(Turn)).Value);
         }
+
+        [Fact]
+        public async Task Block_goo_takes_a_document_object_or_another_wrapper_and_saves_a_bare_reference()
+        {
+            var (_, def, obj) = await Placed("GooBare");
+            var taken = Into(new Param_Block(), obj);
+            Assert.True(taken.IsValid);
+            Assert.Equal(obj.InstanceXform, taken.Xform);
+
+            var bare = RoundTrip(new GH_Block_Instance(def.Id, new ObjectAttributes(), Turn), new GH_Block_Instance());
+            Assert.True(bare.IsValid);
+            Assert.Equal((def.Id, Turn), (bare.DEF.Value.Id, bare.Xform));
+
+            var fresh = new GH_BlockDef();
+            Assert.True(fresh.CastFrom(new GH_BlockDef(def)));
+            Assert.Equal(def.Id, fresh.Value.Id);
+            Assert.False(new GH_BlockDef(def).CastFrom(new GH_Integer(1)));
+        }
+
+        [Fact]
+        public void Empty_cell_shows_its_type_and_empty_prototype_declines_to_save()
+        {
+            Assert.Equal("CPP", new GH_CP().ToString());
+            Assert.False(new GH_Prototype().Write(new GH_LooseChunk("proto")));
+        }
     }
 }
