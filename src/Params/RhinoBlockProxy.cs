@@ -144,17 +144,19 @@ namespace Alpha_Build.Params
     public class Param_Proxy : AlphaParam<GH_Proxy>
     {
         public Param_Proxy() : base("RefCell") { }
-        public override Guid ComponentGuid => new Guid("{17A7A546-95BF-4658-B778-1BE07E816E45}");
+        public override Guid ComponentGuid => new Guid("{A3400981-251B-4CD6-B8DB-C2C531B845F9}");
         protected override Grasshopper.Kernel.GH_GetterResult Prompt_Singular(ref GH_Proxy value)
         {
             RhinoGet.GetOneObject("Select a RhinoBlock object", true, ObjectType.InstanceReference, out ObjRef b);
-            InstanceObject blk = b.Object() as InstanceObject;
+            InstanceObject blk = b?.Object() as InstanceObject;
+            if (blk == null) return Grasshopper.Kernel.GH_GetterResult.cancel;
             value = new GH_Proxy(blk.InstanceDefinition);
             return Grasshopper.Kernel.GH_GetterResult.success;
         }
         protected override Grasshopper.Kernel.GH_GetterResult Prompt_Plural(ref List<GH_Proxy> values)
         {
             RhinoGet.GetMultipleObjects("Select some RhinoBlock objects", true, ObjectType.InstanceReference, out ObjRef[] obj);
+            if (obj == null) return Grasshopper.Kernel.GH_GetterResult.cancel;
             var blocks = obj.Select(i => i.Object()).Cast<InstanceObject>().ToList();
             // Grouping by definition keeps one value per block, even when several of its instances
             // were picked.
