@@ -40,10 +40,10 @@ namespace Alpha_Build.Params
             {
                 case QTM qTM:
                     m_value = qTM ; return true;
-                case GH_Integer gH_Integer:
+                case GH_Integer gH_Integer when gH_Integer.Value >= 0:
                     // The modulo keeps any integer inside the eight entries of the collection, so
-                    // 11 maps to entry 3. A negative integer gives a negative remainder and has no
-                    // entry.
+                    // 11 maps to entry 3. A negative integer has no entry and goes to the base cast,
+                    // which fails.
                     m_value = QTM.Collection[gH_Integer.Value % 8]; return true;
                 case GH_Transform gH_Transform:
                     // The adapter reduces a host transform to its compact quarter-turn form.

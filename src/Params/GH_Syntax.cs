@@ -41,9 +41,9 @@ namespace Alpha_Build.Params
         /// </summary>
         public override bool Write(GH_IO.Serialization.GH_IWriter writer)
         {
-            // Nothing is saved for a null tree. The location read below comes from the first cell,
-            // so the tree must hold at least one cell.
-            if (m_value is null) return false;
+            // Nothing is saved for a null or empty tree; the location below comes from the first
+            // cell.
+            if (m_value is null || m_value.Count == 0) return false;
             for (int i = 0; i < m_value.Count; i++)
             {
                 int c = m_value[i].Code;

@@ -64,10 +64,7 @@ namespace Alpha_Build.Params
         public override string ToString() => m_value?.ToString() ?? "Null XY";
 
 
-        /// <summary>
-        /// This reports valid even when the value is null.
-        /// </summary>
-        public override bool IsValid => true;
+        public override bool IsValid => m_value != null;
 
         public override string TypeName => "XY";
 

@@ -40,10 +40,10 @@ namespace Alpha_Build.Params
 
             // A radius of 11 centred at 12,12 keeps the hexagon inside the 24 px bitmap.
             graphics.FillHexagon(backColor, 12f, 12f, 11f);
-            // The font uses the bold family size with the standard style; the font is not disposed
-            // here.
+            // The font uses the bold family size with the standard style.
             var font = new Font(GH_FontServer.StandardBold.FontFamily, fontsize, GH_FontServer.Standard.Style);
             GH_GraphicsUtil.RenderCenteredText(graphics, tc, font, textcolor, location);
+            font.Dispose();
 
             graphics.Flush();
             graphics.Dispose();
