@@ -65,7 +65,7 @@ namespace Alpha_Build.Params
         }
         public override bool Write(GH_IO.Serialization.GH_IWriter writer)
         {
-            // Throws when Value is null.
+            if (Value == null) return false;
             writer.SetString("BlockName" , Value.Name);
             return true;
         }

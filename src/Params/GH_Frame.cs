@@ -37,11 +37,9 @@ namespace Alpha_Build.Params
             return base.Read(reader);
         }
 
-        /// <summary>
-        /// Throws when Value is null.
-        /// </summary>
         public override bool Write(GH_IO.Serialization.GH_IWriter writer)
         {
+            if (Value == null) return false;
             var ints = new int[] { Value.Location.X, Value.Location.Y, Value.X, Value.Y };
             for (int i = 0; i < ints.Length; i++)
             {

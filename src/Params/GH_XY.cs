@@ -26,7 +26,7 @@ namespace Alpha_Build.Params
 
         public override bool Write(GH_IO.Serialization.GH_IWriter writer)
         {
-            // This needs a value; a null XY throws here.
+            if (m_value == null) return false;
             writer.SetInt32("x", m_value.X);
             writer.SetInt32("y", m_value.Y);
            

@@ -34,6 +34,7 @@ namespace Alpha_Build.Params
         }
         public override bool Write(GH_IO.Serialization.GH_IWriter writer)
         {
+            if (m_value == null) return false;
             writer.SetString("BlockName", m_value.ToString());
             return true;
         }

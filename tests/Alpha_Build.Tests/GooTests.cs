@@ -240,10 +240,11 @@ namespace Alpha_Build.Tests
         }
 
         [Fact]
-        public void Empty_cell_shows_its_type_and_empty_prototype_declines_to_save()
+        public void Empty_goo_shows_its_type_and_declines_to_save()
         {
             Assert.Equal("CPP", new GH_CP().ToString());
-            Assert.False(new GH_Prototype().Write(new GH_LooseChunk("proto")));
+            foreach (IGH_Goo empty in new IGH_Goo[] { new GH_Prototype(), new GH_BlockDef(), new GH_XY(), new GH_Frame() })
+                Assert.False(empty.Write(new GH_LooseChunk("empty")), empty.TypeName);
         }
     }
 }
