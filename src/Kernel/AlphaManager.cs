@@ -146,16 +146,20 @@ namespace Alpha_Build.Kernel
         public static void AutoRenameProxies()
         {
             var ph = IDBank.Values.ToList();
-            // ALPHABET has 25 entries, so more than 25 cached prototypes runs past its end and
-            // throws.
             for (int i = 0; i < ph.Count; i++)
-                RenameBlock(ph[i].Def, ALPHABET[i], "");
+                RenameBlock(ph[i].Def, AutoName(i), "");
             // Names have just changed, so the caches are cleared rather than left holding old name
             // keys.
             ResetPrototypes();
         }
 
         public static readonly string[] ALPHABET = "GHIJKLMNOPQRSTUWXYZABCDEF".Select(I => I.ToString()).ToArray();
+
+        /// <summary>
+        /// The first 25 names are the letters of ALPHABET; after them the letters start again with a
+        /// round number, so the 26th is "G1".
+        /// </summary>
+        public static string AutoName(int i) => ALPHABET[i % ALPHABET.Length] + (i < ALPHABET.Length ? "" : (i / ALPHABET.Length).ToString());
 
         public static void RenameBlock(InstanceDefinition def, string newName, string desc)
             => server.DefTable.Modify(def.Index, newName, desc, true);
@@ -396,9 +400,9 @@ namespace Alpha_Build.Kernel
         public static void AutoRenameBlocks()
         {
             var d = doc.InstanceDefinitions;
-            // Renames by table index, so more than 25 definitions runs past the end of ALPHABET.
+            // Renames by table index.
             for (int i = 0; i < d.Count; i++)
-                d.Modify(i, ALPHABET[i], "", true);
+                d.Modify(i, AutoName(i), "", true);
             ResetPrototypes();
         }
 

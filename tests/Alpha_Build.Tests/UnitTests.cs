@@ -161,6 +161,22 @@ namespace Alpha_Build.Tests
         }
 
         [Fact]
+        public async Task Auto_Rename_goes_on_past_the_25_letters()
+        {
+            var doc = await Host.NewDoc();
+            var defs = Enumerable.Range(0, 26).Select(i => Host.Block(doc, "P" + i, 300, 300)).ToArray();
+            var cached = defs.Select(d => AlphaManager.Of(d.Id)).ToList()[25];
+            AlphaManager.AutoRenameProxies();
+            Assert.Equal(AlphaManager.ALPHABET.Append("G1").OrderBy(n => n), defs.Select(d => d.Name).OrderBy(n => n));
+            Assert.NotSame(cached, AlphaManager.Of(defs[25].Id));
+
+            doc = await Host.NewDoc();
+            foreach (var i in Enumerable.Range(0, 26)) Host.Block(doc, "B" + i, 300, 300);
+            AlphaManager.AutoRenameBlocks();
+            Assert.Equal(AlphaManager.ALPHABET.Append("G1"), doc.InstanceDefinitions.Select(d => d.Name));
+        }
+
+        [Fact]
         public async Task Update_Grid_and_SetScope_set_the_grid_and_snap_spacing()
         {
             var doc = await Host.NewDoc();
