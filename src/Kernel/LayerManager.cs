@@ -96,8 +96,8 @@ namespace Alpha_Build.Kernel
         public double GlobalThicknessScale { get;  set; } = AlphaManager.GlobalThicknessScale;
 
         /// <summary>
-        /// Returns attributes on the document layer for a shared id, creating that layer on first
-        /// use; an unknown id leaves the default layer index.
+        /// Returns attributes on the document layer for a shared id, taking the document layer of
+        /// that name or creating it on first use; an unknown id leaves the default layer index.
         /// </summary>
         public ObjectAttributes GetAttribute(int id, Dictionary<string, string> meta_data = null)
         {
@@ -108,7 +108,7 @@ namespace Alpha_Build.Kernel
             }
             else if(SBank.TryGetValue(id,out var sl))
             {
-                var sindex = DocLayers.Add(sl.name, sl.RealColor);
+                var sindex = DocLayers.FindName(sl.name)?.Index ?? DocLayers.Add(sl.name, sl.RealColor);
                 oa.LayerIndex = sindex;
                 var dl = DocLayers[sindex];
                 var tags = sl.tags.Join(";");

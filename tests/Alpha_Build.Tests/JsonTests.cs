@@ -79,6 +79,20 @@ namespace Alpha_Build.Tests
             Assert.Equal(objects, outer.GetObjects());
         }
 
+        [Fact]
+        public async Task JSON_to_Proxy_takes_the_shared_layers_a_document_already_has_after_a_sync()
+        {
+            var (_, _, outer, jsons) = await Encode();
+            var lb = AlphaManager.Table.layers[1];
+            var doc2 = await Host.NewDoc();
+            // Sync Layers, then Sync Data: the new layer manager has not yet met the document's layers.
+            AlphaManager.MatchLayers();
+            await AlphaManager.syncData();
+
+            var defs = Host.Solve(new JSON_to_Proxy(), jsons)[0].Select(g => (InstanceDefinition)((GH_ObjectWrapper)g).Value).ToList();
+            Assert.Equal(doc2.Layers.FindName(lb.name).Index, defs.Single(d => d.Name == outer.Name).GetObjects()[0].Attributes.LayerIndex);
+        }
+
         /// <summary>
         /// A block on two shared layers (Sync Layers first) holding a rectangle and an instance of a
         /// nested block, put through Proxy_To_JSON.
