@@ -93,6 +93,25 @@ namespace Alpha_Build.Tests
             Assert.Equal(doc2.Layers.FindName(lb.name).Index, defs.Single(d => d.Name == outer.Name).GetObjects()[0].Attributes.LayerIndex);
         }
 
+        [Fact]
+        public async Task InjectPrototpe_adds_a_nested_block_first_when_another_branch_of_the_tree_encoded_it()
+        {
+            // Root holds Y, then X, which holds Y again; Y holds Z, which holds W.
+            var doc = await Host.NewDoc();
+            InstanceDefinition Def(string name, params GeometryBase[] g) => Define(doc, name, g, g.Select(_ => new ObjectAttributes()).ToArray());
+            GeometryBase In(InstanceDefinition d) => new InstanceReferenceGeometry(d.Id, Place);
+            var y = Def("BranchY", Rect(300, 300), In(Def("BranchZ", Rect(300, 300), In(Def("BranchW", Rect(300, 300))))));
+            var x = Def("BranchX", In(y));
+            var jsons = Host.Solve(new Proxy_To_JSON(), new GH_Prototype(Def("BranchRoot", In(y), In(x))))[0].Select(g => ((GH_String)g).Value).ToList();
+            // Each nested block is named once in the root's dependencies, though reached at two depths.
+            Assert.Equal(4, JObject.Parse(jsons.Last())["Dependencies"].Count());
+
+            var doc2 = await Host.NewDoc();
+            AlphaManager.InjectPrototpe(jsons, AlphaManager.LM);
+            var nested = (InstanceReferenceGeometry)doc2.InstanceDefinitions.Find(x.Name).GetObjects().Single().Geometry;
+            Assert.Equal(doc2.InstanceDefinitions.Find(y.Name).Id, nested.ParentIdefId);
+        }
+
         /// <summary>
         /// A block on two shared layers (Sync Layers first) holding a rectangle and an instance of a
         /// nested block, put through Proxy_To_JSON.

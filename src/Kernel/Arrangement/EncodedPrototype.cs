@@ -99,7 +99,7 @@ public class EncodedPrototype
 		if (layerManager == null)
 			throw new NoLayerException();
 		// A nested definition is encoded once for each tree. Later references only record the
-		// dependency and the a_ref tag.
+		// dependency, with the dependencies it was encoded with, and the a_ref tag.
 		var objects = def.GetObjects();
 		foreach (var rhinoObject in objects)
 		{
@@ -110,6 +110,8 @@ public class EncodedPrototype
 				{
 					if (instanceList.StackNames.Add(idef.Name))
 						instanceList.STACK.Add(Encode(idef, layerManager, instanceList));
+					else
+						instanceList.STACK.Find(i => i.name == idef.Name).Dependencies.ToList().ForEach(i => instanceList.AddDependency(i));
 				}
 
 				// This sets the name on the attributes read here. s_geo then copies it with the
@@ -124,8 +126,8 @@ public class EncodedPrototype
 	}
 
 	/// <summary>
-	/// Equality compares only the name, but GetHashCode is not overridden, so HashSet lookups use
-	/// the default struct hash.
+	/// Equality and hash look at the name alone, so a HashSet holds each name once whatever its
+	/// depth.
 	/// </summary>
 	public struct Def_Dependency
 	{
@@ -139,6 +141,8 @@ public class EncodedPrototype
 			if (obj is Def_Dependency def) return def.name == name;
 			return false;
 		}
+
+		public override int GetHashCode() => name?.GetHashCode() ?? 0;
 
 		public Def_Dependency(string name, int depth = 0)
 		{
