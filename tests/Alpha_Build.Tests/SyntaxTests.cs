@@ -1,4 +1,6 @@
 using Alpha_Build.Components.Genesis;
+using Alpha_Build.Components.Tool;
+using Alpha_Build.Kernel.Arrangement;
 using Alpha_Build.Kernel.Primitive.Frames;
 using Alpha_Build.Kernel.Syntax;
 using Alpha_Build.Params;
@@ -57,6 +59,22 @@ namespace Alpha_Build.Tests
             }, cells);
             // First cell without datum; the others name the cell and the half-side they are placed on.
             Assert.Equal("_00D!00B 00C 02B ", Tree(outputs[2].Single()).ToString());
+        }
+
+        [Fact]
+        public async Task Units_not_connected_to_the_first_leave_the_story_s_anchor_and_adjacencies()
+        {
+            var doc = await Host.NewDoc();
+            var (a, b) = (Host.Block(doc, "Apart", 600, 300), Host.Block(doc, "Away", 600, 300));
+            // Two pairs of side-by-side units; the second pair, of another block, lies apart below and to the left.
+            var units = new[] { (a, 0, 0), (a, 600, 0), (b, -1800, -900), (b, -1200, -900) }
+                .Select(p => new GH_Unit(Host.Place(doc, p.Item1, Transform.Translation(p.Item2, p.Item3, 0)))).ToList();
+            var story = new GH_Story(units, null);
+
+            var outputs = Host.Solve(new Generate_Syntax(), story);
+            Assert.Equal(new[] { "Apart|60000x30000" }, outputs[0].Select(g => g.ToString()));
+            Assert.Equal(new[] { (0, 0, 2, 1), (2, 0, 2, 1) }, outputs[1].Select(g => F(((SyntaxCell)g.ScriptVariable()).Border)));
+            Assert.Single(Host.Solve(new Connection_Lines(), units, new GH_Building(new Building(new List<Story> { story.Value })))[0]);
         }
 
         [Fact]

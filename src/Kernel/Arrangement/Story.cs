@@ -139,8 +139,11 @@ namespace Alpha_Build.Kernel.Arrangement
             }
 
             // Units never reached from the root still have no fuse and are dropped from the
-            // storey.
+            // storey, with their prototypes, grid corners and adjacencies.
             RemoveAll(i => i.Fuse == null);
+            DefTable.RemoveAll(p => !this.Any(i => i.Proxy == p));
+            ConstructGrid();
+            _adjacencies.RemoveAll(i => !Contains(i.Bingo.A.Owner));
             // After sorting, the root (order 0) sits at index 0; its fuse is then cleared so it
             // has no parent.
             Sort(this);
