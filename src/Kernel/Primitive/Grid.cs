@@ -48,8 +48,10 @@ namespace Alpha_Build.Kernel.Primitive
 			Clear();
 			foreach (var pair in pairs)
 			{
-				// Shifts the key in place; any other holder of this XY object sees the move.
+				// Shifts the key in place; any other holder of this XY object sees the move. The
+				// point's own copy of its key moves with it.
 				pair.Key.Translate(anchor);
+				pair.Value.Key.Translate(anchor);
 				base.Add(pair.Key, pair.Value);
 			}
 		}
