@@ -80,10 +80,10 @@ namespace Alpha_Build.Kernel.Primitive
 		public Vector3d[] ToScaledVectors() => ToScaledVectors(1 / AlphaManager.GlobalScope);
 
 		/// <summary>
-		/// Reorders corners so that slot i takes the corner the orientation maps it to.
+		/// Reorders corners so that slot i takes a copy of the corner the orientation maps it to.
 		/// </summary>
 		public QuadCorner Cycled(QTM q) => new QuadCorner(
-			QM.Collection.Select(i => this[q.GetCorner(i)]).ToArray());
+			QM.Collection.Select(i => this[q.GetCorner(i)].Duplicate()).ToArray());
 
 		public QuadCorner Transfomed(QTM q, XY zeroNode)
 		{
