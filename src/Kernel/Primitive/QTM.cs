@@ -92,7 +92,7 @@ namespace Alpha_Build.Kernel.Primitive
 		public static explicit operator QTM(int rotary)
 		{
 			var z = rotary % 8;
-			if (rotary < 0) z += 8;
+			if (z < 0) z += 8;
 			return QArray[z];
 		}
 
@@ -105,6 +105,6 @@ namespace Alpha_Build.Kernel.Primitive
 
 		public QM GetPanelQ(QM edge) => Flip ? Rotary - edge : edge - Rotary;
 
-		public QM GetEdge(QM panel) => Flip ? -(panel + Rotary) : panel + Rotary;
+		public QM GetEdge(QM panel) => Flip ? Rotary - panel : panel + Rotary;
 	}
 }
