@@ -25,7 +25,7 @@ namespace Alpha_Build.Kernel
 
 		#region  BACK-BONE
 		//------------------------------------------------------------------------------Proxy Bank
-		public static Proxy_Unit Of(string name) => (NameBank.ContainsKey(name) ? NameBank[ name] : AddBlock(name)) ;
+		public static Proxy_Unit Of(string name) => (NameBank.ContainsKey(ProxyName(Prefix + name)) ? NameBank[ProxyName(Prefix + name)] : AddBlock(name)) ;
 		/// <summary>
 		/// A miss creates and registers a unit, so a lookup by an unknown id or name adds it to
 		/// both maps as a side effect.
