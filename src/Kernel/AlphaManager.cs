@@ -440,16 +440,19 @@ namespace Alpha_Build.Kernel
 
         /// <summary>
         /// async void: exceptions here are not returned to the caller. Layers are pushed, then
-        /// synced so the server ids are known, then the parent links are pushed.
+        /// synced so the server ids are known, then the parent links are pushed. It stops when no
+        /// data can be had yet (no answer and no saved copy) and when the push gets no answer.
         /// </summary>
         public static async void PushLayers()
         {
             Send("Push Layers...");
+            if (Table == null && await syncData() == InitResult.Error) return;
             var ilay = CreateLayerManager();
 
             var ls = ilay.PrepareDataToPush();
 
             var res = await ApiHelper.POST("/inject/layers", ilay.ToArray());
+            if (string.IsNullOrEmpty(res)) return;
             await syncData();
             // Parent links are built from the layers just synced, so they carry the ids the server
             // gave out.

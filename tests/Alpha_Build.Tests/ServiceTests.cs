@@ -88,6 +88,27 @@ namespace Alpha_Build.Tests
             finally { Settings.Default.RoughData = saved; }
         }
 
+        [Fact, Trait("Service", "Down")]
+        public async Task Offline_push_layers_ends_without_an_error_and_shows_nothing_as_pushed()
+        {
+            var saved = Settings.Default.RoughData;
+            try
+            {
+                await Host.NewDoc();
+                foreach (var copy in new[] { "", "{\"boards\":[{\"id\":1,\"name\":\"GLB\",\"scope\":300}],\"channels\":[],\"layers\":[]}" })
+                {
+                    Settings.Default.RoughData = copy;
+                    AlphaManager.InitByRoghData("null"); // nothing loaded yet, as at a start without the service
+                    var ui = new UiContext();
+                    var message = await Capture("", async o => { ui.Run(AlphaManager.PushLayers); await Host.Until(() => ui.Done); });
+                    Assert.True(ui.Done);
+                    Assert.Null(ui.Error);
+                    Assert.DoesNotContain("[Alpha.Build]", message);
+                }
+            }
+            finally { Settings.Default.RoughData = saved; }
+        }
+
         [Fact]
         public async Task Register_posts_the_name_shows_the_state_and_asks_before_registering_again()
         {
@@ -206,6 +227,25 @@ namespace Alpha_Build.Tests
         }
 
         private static async Task<JToken> Get(string tail) => JToken.Parse(await ApiHelper.GET(tail));
+
+        /// <summary>
+        /// The host's UI context, on which an async void press ends: it runs what is posted to it
+        /// at once and keeps what that throws.
+        /// </summary>
+        private class UiContext : SynchronizationContext
+        {
+            public Exception Error;
+            public bool Done;
+            public override void Post(SendOrPostCallback d, object state) { try { d(state); } catch (Exception e) { Error = e; } }
+            public override void OperationCompleted() => Done = true;
+            public void Run(Action press)
+            {
+                var old = Current;
+                SetSynchronizationContext(this);
+                try { press(); }
+                finally { SetSynchronizationContext(old); }
+            }
+        }
 
         /// <summary>
         /// Runs the presses as one task on an exclusive scheduler. What they leave running (awaits
