@@ -245,7 +245,7 @@ namespace Alpha_Build.Kernel
             updatingFlag = true;
             syncData().ContinueWith(m =>
             {
-                RhinoApp.WriteLine($"Alpha-Build Updating Result: {m}");
+                RhinoApp.WriteLine($"Alpha-Build Updating Result: {(m.IsFaulted ? m.Exception.GetBaseException().Message : m.Result.ToString())}");
                 updatingFlag = false;
             });
         }

@@ -197,10 +197,10 @@ namespace Alpha_Build.Kernel
                 conv.Add(dl.Index, sLayer.id);
             }
 
-            // Find returns -1 for a layer with no parent; index 0 is also skipped, and a parent
-            // missing from conv throws.
+            // Find returns -1 for a layer with no parent; only a parent that is itself a shared
+            // layer in conv gives a pair.
             return conv.Select(i => new { i, parentIndex = DocLayers.Find(DocLayers[i.Key].ParentLayerId, true, -1) })
-                .Where(a => a.parentIndex > 0)
+                .Where(a => conv.ContainsKey(a.parentIndex))
                 .Select(a => new S_Parental(a.i.Value, conv[a.parentIndex])).ToList();
         }
 

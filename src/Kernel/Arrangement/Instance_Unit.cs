@@ -122,14 +122,14 @@ public class Instance_Unit : IComparable<Instance_Unit>
 	public override string ToString() => $"#{Id:00}  {Orientation} [{Proxy}]";
 
 	/// <summary>
-	/// Units without a fuse are ordered by Id alone; units with fuses are ordered by fuse, and ties
-	/// fall back to Id.
+	/// Units without a fuse come first, ordered by Id alone; units with fuses are ordered by fuse,
+	/// and ties fall back to Id.
 	/// </summary>
 	public int CompareTo(Instance_Unit other)
 	{
 		if (ReferenceEquals(this, other)) return 0;
 		if (other is null) return 1;
-		if (Fuse is null || other.Fuse is null) return Id.CompareTo(other.Id);
+		if (Fuse is null || other.Fuse is null) return (Fuse is null) == (other.Fuse is null) ? Id.CompareTo(other.Id) : Fuse is null ? -1 : 1;
 		var v = Fuse.CompareTo(other.Fuse);
 		return v == 0 ? Id.CompareTo(other.Id) : v;
 	}
