@@ -146,16 +146,20 @@ namespace Alpha_Build.Kernel
         public static void AutoRenameProxies()
         {
             var ph = IDBank.Values.ToList();
-            // ALPHABET has 25 entries, so more than 25 cached prototypes runs past its end and
-            // throws.
             for (int i = 0; i < ph.Count; i++)
-                RenameBlock(ph[i].Def, ALPHABET[i], "");
+                RenameBlock(ph[i].Def, AutoName(i), "");
             // Names have just changed, so the caches are cleared rather than left holding old name
             // keys.
             ResetPrototypes();
         }
 
         public static readonly string[] ALPHABET = "GHIJKLMNOPQRSTUWXYZABCDEF".Select(I => I.ToString()).ToArray();
+
+        /// <summary>
+        /// The first 25 names are the letters of ALPHABET; after them the letters start again with a
+        /// round number, so the 26th is "G1".
+        /// </summary>
+        public static string AutoName(int i) => ALPHABET[i % ALPHABET.Length] + (i < ALPHABET.Length ? "" : (i / ALPHABET.Length).ToString());
 
         public static void RenameBlock(InstanceDefinition def, string newName, string desc)
             => server.DefTable.Modify(def.Index, newName, desc, true);
@@ -241,7 +245,7 @@ namespace Alpha_Build.Kernel
             updatingFlag = true;
             syncData().ContinueWith(m =>
             {
-                RhinoApp.WriteLine($"Alpha-Build Updating Result: {m}");
+                RhinoApp.WriteLine($"Alpha-Build Updating Result: {(m.IsFaulted ? m.Exception.GetBaseException().Message : m.Result.ToString())}");
                 updatingFlag = false;
             });
         }
@@ -396,9 +400,9 @@ namespace Alpha_Build.Kernel
         public static void AutoRenameBlocks()
         {
             var d = doc.InstanceDefinitions;
-            // Renames by table index, so more than 25 definitions runs past the end of ALPHABET.
+            // Renames by table index.
             for (int i = 0; i < d.Count; i++)
-                d.Modify(i, ALPHABET[i], "", true);
+                d.Modify(i, AutoName(i), "", true);
             ResetPrototypes();
         }
 
@@ -438,16 +442,19 @@ namespace Alpha_Build.Kernel
 
         /// <summary>
         /// async void: exceptions here are not returned to the caller. Layers are pushed, then
-        /// synced so the server ids are known, then the parent links are pushed.
+        /// synced so the server ids are known, then the parent links are pushed. It stops when no
+        /// data can be had yet (no answer and no saved copy) and when the push gets no answer.
         /// </summary>
         public static async void PushLayers()
         {
             Send("Push Layers...");
+            if (Table == null && await syncData() == InitResult.Error) return;
             var ilay = CreateLayerManager();
 
             var ls = ilay.PrepareDataToPush();
 
             var res = await ApiHelper.POST("/inject/layers", ilay.ToArray());
+            if (string.IsNullOrEmpty(res)) return;
             await syncData();
             // Parent links are built from the layers just synced, so they carry the ids the server
             // gave out.
