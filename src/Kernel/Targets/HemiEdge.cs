@@ -59,7 +59,7 @@ namespace Alpha_Build.Kernel.Targets
             get
             {
                 var tp = Owner.Orientation;
-                return new Octon(tp.GetPanelQ(OctoNode.Side), tp.Flip == OctoNode.Alternate);
+                return new Octon(tp.GetPanelQ(OctoNode.Side), tp.Flip != OctoNode.Alternate);
             }
         }
 
