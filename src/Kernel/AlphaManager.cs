@@ -145,9 +145,9 @@ namespace Alpha_Build.Kernel
 
         public static void AutoRenameProxies()
         {
-            var ph = IDBank.Values.ToList();
-            for (int i = 0; i < ph.Count; i++)
-                RenameBlock(ph[i].Def, AutoName(i), "");
+            var prototypes = IDBank.Values.ToList();
+            for (int i = 0; i < prototypes.Count; i++)
+                RenameBlock(prototypes[i].Def, AutoName(i), "");
             // Names have just changed, so the caches are cleared rather than left holding old name
             // keys.
             ResetPrototypes();
@@ -410,11 +410,11 @@ namespace Alpha_Build.Kernel
 
         public static void CreateUser(string name)
         {
-            string midentity = Settings.Default.Registration;
-            if (!string.IsNullOrEmpty(midentity))
+            string registration = Settings.Default.Registration;
+            if (!string.IsNullOrEmpty(registration))
             {
-                Send(midentity);
-                var s_user = JsonConvert.DeserializeObject<ApiHelper.S_User>(midentity);
+                Send(registration);
+                var s_user = JsonConvert.DeserializeObject<ApiHelper.S_User>(registration);
                 if (ShowMessage("You have already been registered with name: " + s_user.name + ". " +
                     "Are you sure to register your machine again?", "Registering", ShowMessageButton.YesNo, ShowMessageIcon.Information) != ShowMessageResult.Yes)
                     return;
@@ -449,16 +449,16 @@ namespace Alpha_Build.Kernel
         {
             Send("Push Layers...");
             if (Table == null && await syncData() == InitResult.Error) return;
-            var ilay = CreateLayerManager();
+            var layerManager = CreateLayerManager();
 
-            var ls = ilay.PrepareDataToPush();
+            var ls = layerManager.PrepareDataToPush();
 
-            var res = await ApiHelper.POST("/inject/layers", ilay.ToArray());
+            var res = await ApiHelper.POST("/inject/layers", layerManager.ToArray());
             if (string.IsNullOrEmpty(res)) return;
             await syncData();
             // Parent links are built from the layers just synced, so they carry the ids the server
             // gave out.
-            var parents = ilay.ParentalFix(Table.layers);
+            var parents = layerManager.ParentalFix(Table.layers);
             await ApiHelper.POST("/inject/layers", parents);
             Show(ls.Join(" | ", i => i.name));
         }

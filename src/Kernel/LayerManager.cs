@@ -56,23 +56,23 @@ namespace Alpha_Build.Kernel
             {
                 // Layers are matched by name; an existing layer keeps its identity and only its
                 // colour is overwritten.
-                var doc = DocLayers.FindName(sl.name);
-                if (doc == null)
-                    doc = DocLayers[DocLayers.Add(sl.name, sl.RealColor)];
+                var docLayer = DocLayers.FindName(sl.name);
+                if (docLayer == null)
+                    docLayer = DocLayers[DocLayers.Add(sl.name, sl.RealColor)];
                 else
-                    doc.Color = sl.RealColor;
-                Bank.Add(sl.id, doc);
+                    docLayer.Color = sl.RealColor;
+                Bank.Add(sl.id, docLayer);
 
                 // Plot weight is scale over ten times the global factor, e.g. scale 5 with factor
-                // 2 gives 1.0; SlayerToDoc reverses this.
-                doc.PlotWeight = GlobalThicknessScale * sl.scale / 10;
-                var whilePoint = doc.UserDictionary;
+                // 2 gives 1.0; DocToSlayer reverses this.
+                docLayer.PlotWeight = GlobalThicknessScale * sl.scale / 10;
+                var dict = docLayer.UserDictionary;
                 // Stores the shared id on the layer so PrepareDataToPush can match it even after a
                 // rename.
-                whilePoint.Set(GLOBALINDEX, sl.id);
+                dict.Set(GLOBALINDEX, sl.id);
                 var tags = sl.tags.Join(";");
-                whilePoint.Set("tags", tags);
-                doc.SetUserString("tags", tags);
+                dict.Set("tags", tags);
+                docLayer.SetUserString("tags", tags);
             });
             // Parents are linked in a second pass because a parent may appear after its child in
             // the list; a parent id missing from Bank throws.
@@ -102,9 +102,9 @@ namespace Alpha_Build.Kernel
         public ObjectAttributes GetAttribute(int id, Dictionary<string, string> meta_data = null)
         {
             var oa = new ObjectAttributes();
-            if (Bank.TryGetValue(id, out Layer doc))
+            if (Bank.TryGetValue(id, out Layer docLayer))
             {
-                oa.LayerIndex = doc.Index;
+                oa.LayerIndex = docLayer.Index;
             }
             else if(SBank.TryGetValue(id,out var sl))
             {
@@ -132,7 +132,7 @@ namespace Alpha_Build.Kernel
         /// Builds a shared record from a document layer; it carries no id, so new layers leave the
         /// id unset.
         /// </summary>
-        S_Layer SlayerToDoc(Layer a) => new S_Layer
+        S_Layer DocToSlayer(Layer a) => new S_Layer
         {
             name = a.Name,
             color = a.Color.ToArgb(),
@@ -166,11 +166,11 @@ namespace Alpha_Build.Kernel
                 L2S.Add(la.Index, oi?.id);
             }
       
-            var add = L2S.Keys.Where(c => !L2S[c].HasValue).Select(c => SlayerToDoc(DocLayers[c])).ToList();
+            var add = L2S.Keys.Where(c => !L2S[c].HasValue).Select(c => DocToSlayer(DocLayers[c])).ToList();
             // Holds only matched ids, so RemoveAll keeps exactly the shared layers still present
             // in the document.
-            var del = L2S.Values;
-            this.RemoveAll(i => !del.Contains(i.id));
+            var matched = L2S.Values;
+            this.RemoveAll(i => !matched.Contains(i.id));
             AddRange(add);
             return add;
         }
@@ -220,15 +220,15 @@ namespace Alpha_Build.Kernel
             {
             }
 
-            var doc = DocLayers[lindex];
+            var docLayer = DocLayers[lindex];
             var gindex = -1;
             try
             {
-                gindex = doc.UserDictionary.GetInteger(GLOBALINDEX);
+                gindex = docLayer.UserDictionary.GetInteger(GLOBALINDEX);
             }
             catch { }
 
-            RhinoApp.WriteLine($"{gindex} : {doc.Name} ({lindex}) [{doc.UserDictionary.Keys.Join(";")}] [{((object[])doc.UserDictionary.Values).Join(";")}]");
+            RhinoApp.WriteLine($"{gindex} : {docLayer.Name} ({lindex}) [{docLayer.UserDictionary.Keys.Join(";")}] [{docLayer.UserDictionary.Values.Join(";")}]");
             LocalToGlobal.Add(lindex, gindex);
             return gindex;
         }

@@ -96,16 +96,16 @@ namespace Alpha_Build.Kernel
 	    public static void FIT(Proxy_Unit x)
 			{
 			Vector3d Diagonal = x.GetBoundingBox().Diagonal;
-			int mScale1; double Test1 = AlphaExtend.GetModularScale(Diagonal.X, out mScale1);
-			int mScale2; double Test2 = AlphaExtend.GetModularScale(Diagonal.Y, out mScale2);
+			int modularX; double scaleX = AlphaExtend.GetModularScale(Diagonal.X, out modularX);
+			int modularY; double scaleY = AlphaExtend.GetModularScale(Diagonal.Y, out modularY);
 			// A factor within 0.001 of 1 on both axes counts as already modular, so the definition
 			// is not rewritten.
-			if(!closedOne(Test1) || !closedOne(Test2))
+			if(!closedOne(scaleX) || !closedOne(scaleY))
 				{
 					// Translation applies first, then scaling about the world origin, so the block
 					// grows away from its own corner rather than drifting.
 					Transform Xform = 
-						Transform.Scale(Plane.WorldXY, Test1, Test2, 1.0)
+						Transform.Scale(Plane.WorldXY, scaleX, scaleY, 1.0)
 						* Transform.Translation((Vector3d)(-x.BoundaryBox.Min));
 					server.TransformBlock(x.Def, Xform);
 				}

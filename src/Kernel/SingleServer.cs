@@ -85,9 +85,9 @@ namespace Alpha_Build.Kernel
         /// </summary>
         public void TransformBlock(InstanceDefinition def, Transform x)
         {
-            var tolist = def.GetObjects().Select(i => new geoatt(i.Geometry, i.Attributes)).ToList();
-            tolist.ForEach(i => i.Transform(x));
-            DefTable.ModifyGeometry(def.Index, tolist.Select(i => i.g),tolist.Select(i=>i.a));
+            var geolist = def.GetObjects().Select(i => new geoatt(i.Geometry, i.Attributes)).ToList();
+            geolist.ForEach(i => i.Transform(x));
+            DefTable.ModifyGeometry(def.Index, geolist.Select(i => i.g),geolist.Select(i=>i.a));
 
         }
     }

@@ -53,7 +53,7 @@ namespace Alpha_Build.AlphaBuild.Adaptor
         /// Encodes each matrix entry in two bits: 0 as 0, 1 as 1, -1 as 2, and any other value as
         /// 3.
         /// </summary>
-        int Berg(int a)
+        int EntryCode(int a)
             => a switch
             {
                 0 => 0,
@@ -66,7 +66,7 @@ namespace Alpha_Build.AlphaBuild.Adaptor
         /// 64+1=65, which Compact maps to QM.A.
         /// </summary>
         public override int GetHashCode()
-            => (Berg(M00) << 6) | (Berg(M01) << 4) | (Berg(M10) << 2) | Berg(M11);
+            => (EntryCode(M00) << 6) | (EntryCode(M01) << 4) | (EntryCode(M10) << 2) | EntryCode(M11);
         /// <summary>
         /// Only the eight signed quarter-turn and mirror matrices are accepted. A scaled or oblique
         /// transform throws.

@@ -7,23 +7,23 @@ namespace Alpha_Build.AlphaBuild.Topology
 {
     public class Adjacency : IAdjacent, IComparable<Adjacency>
     {
-        public HemiAdjacancy Bingo;
+        public HemiAdjacancy Connection;
         public override string ToString()
             => IsFullConnect() 
-            ? $"[{Bingo.A}↔{Bingo.B}]" 
-            : Bingo.ToString();
-        HemiTarget IAdjacent.Alpha => Bingo.A;
-        HemiTarget IAdjacent.Beta => Bingo.B;
-        public Adjacency(HemiAdjacancy bingo)
+            ? $"[{Connection.A}↔{Connection.B}]" 
+            : Connection.ToString();
+        HemiTarget IAdjacent.Alpha => Connection.A;
+        HemiTarget IAdjacent.Beta => Connection.B;
+        public Adjacency(HemiAdjacancy connection)
         {
-            Bingo = bingo; 
+            Connection = connection; 
         }
         /// <summary>
         /// True when B's hemi pair is exactly the match of A's.
         /// </summary>
         public bool IsFullConnect()
-            => Bingo.A.HemiPair.MatchPair == Bingo.B.HemiPair;
-        public int CompareTo(Adjacency other) => this == other ? 0 : other == null ? 1 : Bingo.CompareTo(other.Bingo);
+            => Connection.A.HemiPair.MatchPair == Connection.B.HemiPair;
+        public int CompareTo(Adjacency other) => this == other ? 0 : other == null ? 1 : Connection.CompareTo(other.Connection);
         public static List<Adjacency> FindAdjacencies(IEnumerable<Joint> _joints)
         {
             List<Joint> joints = _joints.ToList();

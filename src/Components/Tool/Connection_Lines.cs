@@ -47,9 +47,9 @@ namespace Alpha_Build.Components.Tool
             DA.GetData(1, ref building);
             DA.GetDataList(0, units);
             // Reads only the first entry of the building's list, so an empty building throws here.
-            var edges = building.Value[0].Adjacencies.Select(i => new Line(i.Bingo.A.UnitCenter(), i.Bingo.B.UnitCenter()));
+            var edges = building.Value[0].Adjacencies.Select(i => new Line(i.Connection.A.UnitCenter(), i.Connection.B.UnitCenter()));
             DA.SetDataList(0, edges);
-            DA.SetDataList(1, building.Value[0].Adjacencies.Select(i => new Line(i.Bingo.A.UnitCenter(), i.Bingo.B.UnitCenter())));
+            DA.SetDataList(1, building.Value[0].Adjacencies.Select(i => new Line(i.Connection.A.UnitCenter(), i.Connection.B.UnitCenter())));
         }
         List<GH_Unit> units;
         #region Menu

@@ -33,7 +33,7 @@ public class EncodedPrototype
 	public List<EncodedPrototype> STACK;
 	[JsonIgnore]
 	private HashSet<string> StackNames;
-	[JsonConverter(typeof(AC))]
+	[JsonConverter(typeof(DependenciesConverter))]
 	public HashSet<Def_Dependency> Dependencies = new HashSet<Def_Dependency>();
 
 	/// <summary>
@@ -94,7 +94,7 @@ public class EncodedPrototype
 
 	public static EncodedPrototype Encode(InstanceDefinition def, LayerManager layerManager = null, EncodedPrototype parent = null)
 	{
-		var instanceList = new EncodedPrototype(def, parent);
+		var encoded = new EncodedPrototype(def, parent);
 		layerManager ??= AlphaManager.LM;
 		if (layerManager == null)
 			throw new NoLayerException();
@@ -106,12 +106,12 @@ public class EncodedPrototype
 			if (rhinoObject is InstanceObject iobj)
 			{
 				var idef = iobj.InstanceDefinition;
-				if (instanceList.AddDependency(new Def_Dependency(idef.Name)))
+				if (encoded.AddDependency(new Def_Dependency(idef.Name)))
 				{
-					if (instanceList.StackNames.Add(idef.Name))
-						instanceList.STACK.Add(Encode(idef, layerManager, instanceList));
+					if (encoded.StackNames.Add(idef.Name))
+						encoded.STACK.Add(Encode(idef, layerManager, encoded));
 					else
-						instanceList.STACK.Find(i => i.name == idef.Name).Dependencies.ToList().ForEach(i => instanceList.AddDependency(i));
+						encoded.STACK.Find(i => i.name == idef.Name).Dependencies.ToList().ForEach(i => encoded.AddDependency(i));
 				}
 
 				// This sets the name on the attributes read here. s_geo then copies it with the
@@ -119,10 +119,10 @@ public class EncodedPrototype
 				rhinoObject.Attributes.SetUserString("a_ref", iobj.InstanceDefinition.Name);
 			}
 
-			instanceList.objects.Add(new(rhinoObject, layerManager));
+			encoded.objects.Add(new(rhinoObject, layerManager));
 		}
 
-		return instanceList;
+		return encoded;
 	}
 
 	/// <summary>
@@ -152,7 +152,7 @@ public class EncodedPrototype
 	}
 
 
-	class AC : JsonConverter
+	class DependenciesConverter : JsonConverter
 	{
 		public void WriteJson(JsonWriter writer, List<Def_Dependency> value,
 			JsonSerializer serializer)

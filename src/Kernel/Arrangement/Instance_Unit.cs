@@ -54,7 +54,7 @@ public class Instance_Unit : IComparable<Instance_Unit>
 	}
 
 
-	public Edge this[QM index] => Edges[(int)index];
+	public Edge this[QM index] => Edges[index];
 	public QuadCorner Corners => Orientation.Corners(Bound);
 
 	public Edge[] Edges { get; }

@@ -91,7 +91,7 @@ namespace Alpha_Build.Kernel.Arrangement
             var frame = GetPrototypeFrame();
             // Location is set first and axes swapped after, so the frame keeps its corner and only
             // its width and depth change places.
-            frame.Location.Set((PrimeXY)zeropoint);
+            frame.Location.Set(zeropoint);
             if (orientation.IsOdd)
                 frame.Swap();
             return frame;

@@ -13,7 +13,7 @@ public class PrototypeMetaData
 	{
 		// Removes the "AlphaBuild " prefix, so FullName adds it back and the two steps reverse
 		// each other.
-		t = t.Replace("AlphaBuild ", "");
+		t = t.Replace(AlphaManager.Prefix, "");
 		Core = t;
 	}
 
@@ -28,5 +28,5 @@ public class PrototypeMetaData
 		Core = core;
 	}
 
-	public string FullName => "AlphaBuild " + ToString();
+	public string FullName => AlphaManager.Prefix + ToString();
 }

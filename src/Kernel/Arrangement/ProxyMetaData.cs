@@ -17,12 +17,12 @@ namespace Alpha_Build.Kernel.Arrangement
 		/// </summary>
 		public void Update(string t)
 		{
-			t = t.Replace("AlphaBuild ", "");
+			t = t.Replace(AlphaManager.Prefix, "");
 			t = Regex.Replace(t, @"[\s-]+", "_");
 			Core = t;
 		}
 		public override string ToString() => Core;
-		public string FullName => "AlphaBuild " + this;
+		public string FullName => AlphaManager.Prefix + this;
 		/// <summary>
 		/// Only core is stored; x and y are ignored.
 		/// </summary>

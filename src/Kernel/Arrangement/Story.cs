@@ -143,7 +143,7 @@ namespace Alpha_Build.Kernel.Arrangement
             RemoveAll(i => i.Fuse == null);
             DefTable.RemoveAll(p => !this.Any(i => i.Proxy == p));
             ConstructGrid();
-            _adjacencies.RemoveAll(i => !Contains(i.Bingo.A.Owner));
+            _adjacencies.RemoveAll(i => !Contains(i.Connection.A.Owner));
             // After sorting, the root (order 0) sits at index 0; its fuse is then cleared so it
             // has no parent.
             Sort(this);
@@ -161,10 +161,10 @@ namespace Alpha_Build.Kernel.Arrangement
         public Alpha_Build.Kernel.Primitive.Frames.Frame GetGridFrame()
         {
             // Min and Max throw when the grid is empty.
-            var halfR = Grid.Keys.ToList();
-            var min = new Alpha_Build.Kernel.Primitive.Frames.XY(halfR.Min(i=>i.X),halfR.Min(i=>i.Y));
-            var max = new Alpha_Build.Kernel.Primitive.Frames.XY(halfR.Max(i => i.X), halfR.Max(i => i.Y));
-            return new Alpha_Build.Kernel.Primitive.Frames.Frame( min, max- (PrimeXY)min);
+            var keys = Grid.Keys.ToList();
+            var min = new Alpha_Build.Kernel.Primitive.Frames.XY(keys.Min(i=>i.X),keys.Min(i=>i.Y));
+            var max = new Alpha_Build.Kernel.Primitive.Frames.XY(keys.Max(i => i.X), keys.Max(i => i.Y));
+            return new Alpha_Build.Kernel.Primitive.Frames.Frame( min, max- min);
         }
         /// <summary>
         /// Frame in its original coordinates: the grid frame shifted back by Anchor.
@@ -178,17 +178,16 @@ namespace Alpha_Build.Kernel.Arrangement
 
         public XY GetMin()
         {
-            var halfR = Grid.Keys.ToList();
-            var min = new Alpha_Build.Kernel.Primitive.Frames.XY(halfR.Min(i => i.X), halfR.Min(i => i.Y));
-            return min;
+            var keys = Grid.Keys.ToList();
+            return new Alpha_Build.Kernel.Primitive.Frames.XY(keys.Min(i => i.X), keys.Min(i => i.Y));
         }
 
         public Alpha_Build.Kernel.Primitive.Frames.Frame GetMarginedFrame()
         {
-            var halfR = Grid.Keys.ToList();
-            var min = new Alpha_Build.Kernel.Primitive.Frames.XY(halfR.Min(i => i.X)- Margin, halfR.Min(i => i.Y)- Margin);
-            var max = new Alpha_Build.Kernel.Primitive.Frames.XY(halfR.Max(i => i.X)+ Margin, halfR.Max(i => i.Y)+ Margin);
-            return new Alpha_Build.Kernel.Primitive.Frames.Frame(min, max - (PrimeXY)min);
+            var keys = Grid.Keys.ToList();
+            var min = new Alpha_Build.Kernel.Primitive.Frames.XY(keys.Min(i => i.X)- Margin, keys.Min(i => i.Y)- Margin);
+            var max = new Alpha_Build.Kernel.Primitive.Frames.XY(keys.Max(i => i.X)+ Margin, keys.Max(i => i.Y)+ Margin);
+            return new Alpha_Build.Kernel.Primitive.Frames.Frame(min, max - min);
         }
 
         private Instance_Unit CreateUnit(SyntaxCell cell)
@@ -199,7 +198,7 @@ namespace Alpha_Build.Kernel.Arrangement
 
             if (datum != null)
             {
-                fuse = new AnchorFuse(cell.Order,datum.OctoAnchor.Alternate, this[datum.DatumIndex].Edges[(int)datum.OctoAnchor.Side] );
+                fuse = new AnchorFuse(cell.Order,datum.OctoAnchor.Alternate, this[datum.DatumIndex].Edges[datum.OctoAnchor.Side] );
             }
 
             return new Instance_Unit(cell.Order, cell.Border.Location, cell.Orientation, DefTable[cell.Proxy.Index])
@@ -216,7 +215,7 @@ namespace Alpha_Build.Kernel.Arrangement
             {
                 for (int i = 0; i < 4; i++)
                 {
-                    Grid.Add(new Joint(u, (QM)i), u.Corners[(QM)i]);
+                    Grid.Add(new Joint(u, i), u.Corners[i]);
                 }
             });
         }

@@ -30,7 +30,7 @@ namespace Alpha_Build.Kernel.Primitive
 		}
 
 		public static bool IsAlpha(this InstanceObject a)
-			=> ((InstanceDefinitionGeometry) a.InstanceDefinition).Name.StartsWith("Alpha");
+			=> a.InstanceDefinition.Name.StartsWith("Alpha");
 
 		/// <summary>
 		/// Grip point on one half of a side: start at the octon's corner, then move along the side

@@ -13,9 +13,9 @@ namespace Alpha_Build.Kernel.Primitive
 
 		public QuadCorner Corners(Frame baseframe)
 		{
-			var great = new QuadCorner(Quads.Select(i => i * baseframe).ToArray());
-			great.Translate(baseframe.Location);
-			return great;
+			var corners = new QuadCorner(Quads.Select(i => i * baseframe).ToArray());
+			corners.Translate(baseframe.Location);
+			return corners;
 		}
 
 		/// <summary>
@@ -70,7 +70,6 @@ namespace Alpha_Build.Kernel.Primitive
 
 		public QTM(int value)
 		{
-			this = default(QTM);
 			Rotary = value & 0b011;
 			Flip = value > 3;
 		}

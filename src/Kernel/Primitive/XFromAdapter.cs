@@ -55,7 +55,7 @@ namespace Alpha_Build.Kernel.Primitive
 		/// Two bits per entry: 0, 1, -1 and anything else; packed M00, M01, M10, M11 from high to
 		/// low.
 		/// </summary>
-		private int Berg(int a)
+		private int EntryCode(int a)
 		{
 			switch (a)
 			{
@@ -70,7 +70,7 @@ namespace Alpha_Build.Kernel.Primitive
 			}
 		}
 
-		public override int GetHashCode() => Berg(M00) << 6 | Berg(M01) << 4 | Berg(M10) << 2 | Berg(M11);
+		public override int GetHashCode() => EntryCode(M00) << 6 | EntryCode(M01) << 4 | EntryCode(M10) << 2 | EntryCode(M11);
 
 		/// <summary>
 		/// Only the eight axis-aligned turns and mirrors map; scaled or skewed transforms throw.

@@ -21,10 +21,10 @@ public class SyntaxProxyTable : List<SyntaxProxy>
     {
         // Splits the code into orientation, proxy index, anchor and datum index; a proxy index
         // outside the table throws.
-        var reached = code.Chopp(3, 5, 3, 5);
+        var fields = code.Chopp(3, 5, 3, 5);
         return new SyntaxCell(
-            this[reached[1]],
-            (QTM)reached[0],
-            new SyntaxDatum(reached[3], (Octon)reached[2]));
+            this[fields[1]],
+            (QTM)fields[0],
+            new SyntaxDatum(fields[3], fields[2]));
     }
 }

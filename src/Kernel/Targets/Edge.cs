@@ -67,7 +67,7 @@ namespace Alpha_Build.Kernel.Targets
         }
 
         public HemiEdge Before => Owner[Corner - 1].Hemi_Alternate;
-        public HemiEdge After => Owner[(QM) Corner.Value].Hemi_Native;
+        public HemiEdge After => Owner[Corner].Hemi_Native;
 
 
 
@@ -108,12 +108,12 @@ namespace Alpha_Build.Kernel.Targets
         /// the low bits; datum 0xFF encodes as 0xFFFF, the empty value.
         /// </summary>
         public ushort Code =>
-            DatumIndex == 0xFF ? (ushort) 0xFFFF : (ushort) (((DatumIndex & 0xFF) << 8) | AttachingCorner.Value |
+            DatumIndex == 0xFF ? ushort.MaxValue : (ushort) (((DatumIndex & 0xFF) << 8) | AttachingCorner.Value |
                                                              (Story ? 8 : 0) | (PrecedingEdge ? 4 : 0));
 
         public StructPIN(ushort code)
         {
-            if (code == 0xFFFF)
+            if (code == ushort.MaxValue)
             {
                 DatumIndex = 0xFF;
                 AttachingCorner = new QM(0);
@@ -130,6 +130,6 @@ namespace Alpha_Build.Kernel.Targets
             PrecedingEdge = (code & 0b100) == 0b100;
         }
 
-        public static StructPIN Empty = new StructPIN(0xFFFF);
+        public static StructPIN Empty = new StructPIN(ushort.MaxValue);
     }
 }

@@ -14,18 +14,18 @@ namespace Alpha_Build.Kernel.Topology
     /// </summary>
     public class Adjacency:IComparable<Adjacency>
     {
-        public HemiAdjacancy Bingo;
+        public HemiAdjacancy Connection;
 
         public override string ToString()
         {
             if (!IsFullConnect())
-                return Bingo.ToString();
-            return $"[{Bingo.A}↔{Bingo.B}]";
+                return Connection.ToString();
+            return $"[{Connection.A}↔{Connection.B}]";
         }
 
-        public Adjacency(HemiAdjacancy bingo) => Bingo = bingo;
+        public Adjacency(HemiAdjacancy connection) => Connection = connection;
 
-        public bool IsFullConnect() => Bingo.A.HemiPair.MatchPair == Bingo.B.HemiPair;
+        public bool IsFullConnect() => Connection.A.HemiPair.MatchPair == Connection.B.HemiPair;
 
 
         public int CompareTo(Adjacency other)
@@ -35,7 +35,7 @@ namespace Alpha_Build.Kernel.Topology
             if (other is null)
                 return 1;
             
-            return Bingo.CompareTo(other.Bingo);
+            return Connection.CompareTo(other.Connection);
         }
 
         /// <summary>

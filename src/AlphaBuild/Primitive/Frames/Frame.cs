@@ -135,7 +135,7 @@ namespace Alpha_Build.AlphaBuild.Primitive.Frames
         /// The offset applied after a rotation, chosen per orientation code. It uses the size after
         /// any swap.
         /// </summary>
-        private XY Onex(QTM q) => q.Value switch
+        private XY RotationShift(QTM q) => q.Value switch
         {
             0 => new XY(0, 0),
             1 => new XY(-Y, 0),
@@ -155,12 +155,12 @@ namespace Alpha_Build.AlphaBuild.Primitive.Frames
         }
 
         /// <summary>
-        /// Swaps first, so the offset from Onex uses the rotated size.
+        /// Swaps first, so the offset from RotationShift uses the rotated size.
         /// </summary>
         public void Rotate(QTM orientation)
         {
             if (orientation.IsOdd) Swap();
-            Translate(Onex(orientation));
+            Translate(RotationShift(orientation));
         }
 
         public XY GetVertex(QM i, QTM o) => Quad(o.GetInstanceQ(i));

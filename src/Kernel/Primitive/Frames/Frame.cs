@@ -110,7 +110,7 @@ namespace Alpha_Build.Kernel.Primitive.Frames
 		/// Shift that brings the rotated frame back to positive quadrant, e.g. turn 2 on 4x2 gives
 		/// (-4,-2).
 		/// </summary>
-		private XY Onex(QTM q)
+		private XY RotationShift(QTM q)
 		{
 			switch (q.Value)
 			{	
@@ -146,7 +146,7 @@ namespace Alpha_Build.Kernel.Primitive.Frames
 		public void Rotate(QTM orientation)
 		{
 			if (orientation.IsOdd) Swap();
-			Translate(Onex(orientation));
+			Translate(RotationShift(orientation));
 		}
 
 		public XY GetVertex(QM i, QTM o) => Quad(o.GetEdge(i));
