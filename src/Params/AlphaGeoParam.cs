@@ -15,7 +15,7 @@ namespace Alpha_Build.Params
     public abstract class AlphaGeoParam<T> : GH_PersistentGeometryParam<T>
         where T : class , IGH_GeometricGoo
     {
-        public AlphaGeoParam(string description) : base(new GH_InstanceDescription("", "", description, "Alpha-Build", "Params")) {
+        public AlphaGeoParam(string description) : base(new GH_InstanceDescription("", "", description, AlphaBuild_Startup.rootName, "Params")) {
             // Drops the first six characters and turns underscores into spaces, so a type name
             // shorter than six characters throws here.
             this.Name = this.GetType().Name.Substring(6).Replace("_"," ");

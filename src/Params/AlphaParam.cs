@@ -18,7 +18,7 @@ namespace Alpha_Build.Params
         /// Subclasses override this to recolour the hexagon behind the icon letter.
         /// </summary>
         protected virtual Color HexaFillColor => Color.FromArgb(66 , 83 , 93); 
-        public AlphaParam(string description) : base( "" ,  "" , description , "Alpha-Build" , "Params")
+        public AlphaParam(string description) : base( "" ,  "" , description , AlphaBuild_Startup.rootName , "Params")
         {
             this.Name = this.GetType().Name.Substring(6).Replace("_"," ");
             this.NickName = this.Name;
@@ -40,7 +40,7 @@ namespace Alpha_Build.Params
      /// </summary>
      public abstract class AlphaSynathParam<T> : AlphaParam<T> where T : class, IGH_Goo
         {
-        protected AlphaSynathParam(string desk):base(desk){}
+        protected AlphaSynathParam(string description):base(description){}
         public AlphaSynathParam() : this("") { }
         public override GH_Exposure Exposure => GH_Exposure.tertiary;
         protected override Color HexaFillColor => Color.FromArgb(59 , 25 , 25);

@@ -16,7 +16,7 @@ namespace Alpha_Build.Params
     public sealed class GH_BlockDef : GH_Goo<InstanceDefinition>
     {
         public GH_BlockDef(string name) => Initialaze(name);
-        public GH_BlockDef(InstanceDefinition refox) => Initialaze(refox);
+        public GH_BlockDef(InstanceDefinition definition) => Initialaze(definition);
         private void Initialaze(InstanceDefinition def)
         {
             Value = def;

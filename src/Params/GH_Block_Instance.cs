@@ -207,29 +207,29 @@ namespace Alpha_Build.Params
         /// handled by the scale branch above, so the later number and vector branch only serves
         /// vector targets.
         /// </summary>
-        public override bool CastTo<TQ>(ref TQ ttrg)
+        public override bool CastTo<TQ>(ref TQ target)
         {
             if (typeof(TQ).IsAssignableFrom(typeof(GH_Guid)))
             {
-                ttrg = (TQ)(object)new GH_Guid(ReferenceID);
+                target = (TQ)(object)new GH_Guid(ReferenceID);
                 return true;
             }
 
             if (typeof(TQ).IsAssignableFrom(typeof(GH_Transform)))
             {
-                ttrg = (TQ)(object)new GH_Transform(Value.Xform);
+                target = (TQ)(object)new GH_Transform(Value.Xform);
                 return true;
             }
 
             if (typeof(TQ).IsAssignableFrom(typeof(GH_BlockDef)))
             {
-                ttrg = (TQ)(object)DEF;
+                target = (TQ)(object)DEF;
                 return true;
             }
 
             if (typeof(TQ).IsAssignableFrom(typeof(GH_Point)))
             {
-                ttrg = (TQ)(object)new GH_Point(Value.Xform * Rhino.Geometry.Point3d.Origin);
+                target = (TQ)(object)new GH_Point(Value.Xform * Rhino.Geometry.Point3d.Origin);
                 return true;
             }
 
@@ -237,50 +237,49 @@ namespace Alpha_Build.Params
             {
                 var plane = Rhino.Geometry.Plane.WorldXY;
                 plane.Transform(Value.Xform);
-                ttrg = (TQ)(object)new GH_Plane(plane);
+                target = (TQ)(object)new GH_Plane(plane);
                 return true;
             }
 
             // Only the x scale is reported.
             if (typeof(TQ).IsAssignableFrom(typeof(GH_Number)))
             {
-                ttrg = (TQ)(object)new GH_Number(GetScale().X);
+                target = (TQ)(object)new GH_Number(GetScale().X);
                 return true;
             }
 
             // The definition's index in the document table, not the object's.
             if (typeof(TQ).IsAssignableFrom(typeof(GH_Integer)))
             {
-                ttrg = (TQ)(object)new GH_Integer(DEF.Index);
+                target = (TQ)(object)new GH_Integer(DEF.Index);
                 return true;
             }
 
             if (typeof(TQ).IsAssignableFrom(typeof(GH_Boolean)))
             {
-                ttrg = (TQ)(object)new GH_Boolean(IsUniform);
+                target = (TQ)(object)new GH_Boolean(IsUniform);
                 return true;
             }
 
             if (typeof(TQ).IsAssignableFrom(typeof(GH_Number)) || typeof(TQ).IsAssignableFrom(typeof(GH_Vector)))
             {
-                var inf = Value.Xform;
                 var box = Bb;
-                if (!box.Transform(inf))
-                    return base.CastTo(ref ttrg);
+                if (!box.Transform(Value.Xform))
+                    return base.CastTo(ref target);
                 if (typeof(TQ).IsAssignableFrom(typeof(GH_Number)))
                 {
-                    ttrg = (TQ)(object)new GH_Number(box.X.Length);
+                    target = (TQ)(object)new GH_Number(box.X.Length);
                     return true;
                 }
 
-                ttrg = (TQ)(object)new GH_Vector(new Vector3d(
+                target = (TQ)(object)new GH_Vector(new Vector3d(
                     box.X.Length,
                     box.Y.Length,
                     box.Z.Length));
                 return true;
             }
 
-            return base.CastTo(ref ttrg);
+            return base.CastTo(ref target);
         }
 
         /// <summary>

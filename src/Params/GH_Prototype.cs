@@ -26,9 +26,9 @@ namespace Alpha_Build.Params
         {
             Value = AlphaManager.Of(name);
         }
-        public GH_Prototype(InstanceDefinition refox)
+        public GH_Prototype(InstanceDefinition definition)
         {
-            Value = AlphaManager.Of(refox.Id);
+            Value = AlphaManager.Of(definition.Id);
         }
         public GH_Prototype(Guid id)
         {
@@ -90,10 +90,10 @@ namespace Alpha_Build.Params
             // transform.
             if (typeof(Q).IsAssignableFrom(typeof(GH_GeometryGroup)))
             {
-                var G = new GH_GeometryGroup();
-                var C = Value.Def.GetObjects().Select((i) => GH_Convert.ToGeometricGoo(i.Geometry));
-                G.Objects.AddRange(C);
-                target = (Q)(object)G;
+                var group = new GH_GeometryGroup();
+                var geos = Value.Def.GetObjects().Select((i) => GH_Convert.ToGeometricGoo(i.Geometry));
+                group.Objects.AddRange(geos);
+                target = (Q)(object)group;
                 return true;
             }
             if (typeof(Q).IsAssignableFrom(typeof(Prototype)))

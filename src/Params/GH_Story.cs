@@ -95,9 +95,7 @@ namespace Alpha_Build.Params
         {
             var crvs = m_value.Select(cell => cell.Bound.ToRectangle().ToNurbsCurve()).ToList();
             
-            Curve[] cc = Curve.CreateBooleanRegions(crvs, Plane.WorldXY, new Point3d[0], true, 0.001).RegionCurves(0);
-
-            return cc;
+            return Curve.CreateBooleanRegions(crvs, Plane.WorldXY, new Point3d[0], true, 0.001).RegionCurves(0);
         }
 
     }

@@ -55,12 +55,12 @@ namespace Alpha_Build.Params
         public Point3d[] GetVertexGrips(double offset) {
             // The shrink vectors are turned to the unit's orientation and scaled by offset divided
             // by the global scope, so each grip sits a little inside its corner.
-            var mem = QuadCorner.ShrinkVectors.Cycled(m_value.Orientation).ToScaledVectors(offset / AlphaManager.GlobalScope);
+            var cycled = QuadCorner.ShrinkVectors.Cycled(m_value.Orientation).ToScaledVectors(offset / AlphaManager.GlobalScope);
 
             
             // The vectors are matched to the vertices by index, so both lists must keep the same
             // corner order.
-            return Vertexis.Select((p, i) => p+mem[i]).ToArray(); 
+            return Vertexis.Select((p, i) => p+cycled[i]).ToArray(); 
         }
 
         public override bool CastFrom(object source)
@@ -88,8 +88,8 @@ namespace Alpha_Build.Params
                         return false;
                     }
                     
-                case Instance_Unit Instance_Unit:
-                    m_value = Instance_Unit; return true;
+                case Instance_Unit unit:
+                    m_value = unit; return true;
                 case GH_Block_Instance bm:
                     SetByBlock(bm); return true;
                 case GH_GeometricGoo<InstanceObject> rhino_block:
@@ -172,7 +172,7 @@ namespace Alpha_Build.Params
             // Units made from blocks get -1 as their Id.
             m_value = Instance_Unit.FromBlock(-1,
                 AlphaManager.Of(
-                    ((ModelComponent)bm.DEF.Value).Id),
+                    bm.DEF.Value.Id),
                     bm.Anchor.ToXY(),
                     bm.Xform.AlphaXForm());
 
@@ -227,17 +227,17 @@ namespace Alpha_Build.Params
             // renaming a block definition breaks the link.
             writer.SetString(Termin.Name.ToString(), iu.Proxy.Name);
 
-            var TranPat = Termin.Transform.ToString();
+            var transformKey = Termin.Transform.ToString();
 
             //Frame
             var loc = iu.Bound.Location;
             // The indexed Transform list holds x at 0, y at 1 and the orientation code at 2; Read
             // expects this same order.
-            writer.SetInt32(TranPat, 0, loc.X);
-            writer.SetInt32(TranPat, 1, loc.Y);
+            writer.SetInt32(transformKey, 0, loc.X);
+            writer.SetInt32(transformKey, 1, loc.Y);
             // The orientation is saved by its hash code, and Read casts that integer straight back
             // to QTM.
-            writer.SetInt32(TranPat, 2, iu.Orientation.GetHashCode());
+            writer.SetInt32(transformKey, 2, iu.Orientation.GetHashCode());
             
 
             return true;
@@ -261,9 +261,9 @@ namespace Alpha_Build.Params
                 // An unknown proxy name fails the read instead of creating a unit with no proxy.
                 if(proxy == null) return false;
 
-                var TranPat = Termin.Transform.ToString();
-                var t_loc = new XY(reader.GetInt32(TranPat, 0), reader.GetInt32(TranPat, 1));
-                var t_qtm = (QTM)reader.GetInt32(TranPat, 2);
+                var transformKey = Termin.Transform.ToString();
+                var t_loc = new XY(reader.GetInt32(transformKey, 0), reader.GetInt32(transformKey, 1));
+                var t_qtm = (QTM)reader.GetInt32(transformKey, 2);
 
                 m_value = new Instance_Unit(id,
                     t_loc,

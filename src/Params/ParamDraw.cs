@@ -18,15 +18,15 @@ namespace Alpha_Build.Params
             g.FillPolygon(br, P);
         }
 
-        public static Bitmap CreateIcon(this string tc, Color textcolor, Brush backColor)
+        public static Bitmap CreateIcon(this string text, Color textcolor, Brush backBrush)
         {
             float fontsize = GH_FontServer.StandardBold.Size;
             var location = new PointF(12f, 12.5f);
             // Text longer than two characters is shrunk to about 20 px wide. For example, a width
             // of 40 px gives a scale of 0.5, halving the font size and raising the text by 1 px.
-            if (tc.Length > 2)
+            if (text.Length > 2)
             {
-                float scale = 20f / GH_FontServer.StringWidth(tc, GH_FontServer.StandardBold);
+                float scale = 20f / GH_FontServer.StringWidth(text, GH_FontServer.StandardBold);
                 fontsize *= scale;
                 location.Y -= ((1f - scale) * 2f);
             }
@@ -39,10 +39,10 @@ namespace Alpha_Build.Params
             graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
 
             // A radius of 11 centred at 12,12 keeps the hexagon inside the 24 px bitmap.
-            graphics.FillHexagon(backColor, 12f, 12f, 11f);
+            graphics.FillHexagon(backBrush, 12f, 12f, 11f);
             // The font uses the bold family size with the standard style.
             var font = new Font(GH_FontServer.StandardBold.FontFamily, fontsize, GH_FontServer.Standard.Style);
-            GH_GraphicsUtil.RenderCenteredText(graphics, tc, font, textcolor, location);
+            GH_GraphicsUtil.RenderCenteredText(graphics, text, font, textcolor, location);
             font.Dispose();
 
             graphics.Flush();

@@ -38,12 +38,12 @@ namespace Alpha_Build.Params
             if (results == null) return GH_GetterResult.cancel;
             // Grouping leaves one prototype for each block definition, so three picks of the same
             // block give a single prototype.
-            var receipe = results.Select(i => i.Object())
+            var definitions = results.Select(i => i.Object())
                 .Cast<InstanceObject>().ToList()
                 .Select(i => i.InstanceDefinition)
                 .GroupBy(i => i).Select(i=> i.Key).ToList();
 
-           values = receipe.Select(i => new GH_Prototype(i)).ToList();
+           values = definitions.Select(i => new GH_Prototype(i)).ToList();
             return GH_GetterResult.success;
         }
 

@@ -19,7 +19,7 @@ namespace Alpha_Build.Params
     public class GH_Proxy : GH_Goo<Proxy_Unit>
     {
         public GH_Proxy(string name) => this.m_value = ProxyServer.Of(name);
-        public GH_Proxy(InstanceDefinition refox) => m_value = ProxyServer.Of(refox.Id);
+        public GH_Proxy(InstanceDefinition definition) => m_value = ProxyServer.Of(definition.Id);
         public GH_Proxy(Guid id) => m_value = ProxyServer.Of(id);
         public Box BBox { get; set; }
         public override bool Read(GH_IO.Serialization.GH_IReader reader)
@@ -137,8 +137,7 @@ namespace Alpha_Build.Params
             Plane p2 = b2.Plane;
             p2.Origin = b2.GetCorners()[0];
             double[] scale = new double[3] { b2.X.Length / b1.X.Length, b2.Y.Length / b1.Y.Length, b2.Z.Length / b1.Z.Length };
-            Transform x = Transform.Scale(p2, scale[0], scale[1], scale[2]) * Transform.PlaneToPlane(p1,p2);
-            return x;
+            return Transform.Scale(p2, scale[0], scale[1], scale[2]) * Transform.PlaneToPlane(p1,p2);
         }
 
     }
@@ -161,8 +160,8 @@ namespace Alpha_Build.Params
             var blocks = obj.Select(i => i.Object()).Cast<InstanceObject>().ToList();
             // Grouping by definition keeps one value per block, even when several of its instances
             // were picked.
-            var tut = blocks.GroupBy(i => i.InstanceDefinition).Select(i => i.Key).ToList();
-            values = tut.Select(i => new GH_Proxy(i)).ToList();
+            var definitions = blocks.GroupBy(i => i.InstanceDefinition).Select(i => i.Key).ToList();
+            values = definitions.Select(i => new GH_Proxy(i)).ToList();
             return Grasshopper.Kernel.GH_GetterResult.success;
         }
     }

@@ -33,16 +33,16 @@ namespace Alpha_Build.Components.Misc
 			bool Post = false;
 			DA.GetData(3, ref Post);
 			if(!Post) return;
-			string Name    = "";
+			string userName = "";
 			string type    = "";
 			string machine = "";
 			
-			DA.GetData(0, ref Name);
+			DA.GetData(0, ref userName);
 			DA.GetData(1, ref type);
 			DA.GetData(2, ref machine);
-			userk biba = new userk() {machine = machine,  name = Name, type = type} ;
+			User user = new User() {machine = machine,  name = userName, type = type} ;
 			// The request uses a 1000 ms timeout; the response text is later exposed through Resp.
-			POST("http://localhost:3000/inject/users", biba, 1000, null);
+			POST("http://localhost:3000/inject/users", user, 1000, null);
 			}
 		protected override void SetData(IGH_DataAccess DA)
 			{

@@ -44,10 +44,10 @@ namespace Alpha_Build.Components.Misc
 			{
 			// Expects Resp to be a JSON array of user records; each name goes to the first output.
 			// A failed call (Resp empty) or an answer that is no such array gives no names, and err tells why.
-			userk[] es = null;
-			try { es = JsonConvert.DeserializeObject<userk[]>(Resp); }
+			User[] users = null;
+			try { users = JsonConvert.DeserializeObject<User[]>(Resp); }
 			catch (JsonException e) { ERR = e.Message; }
-			DA.SetDataList(0,es?.Select(i => i.name).ToArray());
+			DA.SetDataList(0,users?.Select(i => i.name).ToArray());
 			DA.SetData(1,URL);
 			DA.SetData(2,ERR);            //------------------------------------------------------------------------------
 			

@@ -3,7 +3,7 @@ namespace Alpha_Build.Params
     /// <summary>
     /// The user record the local service stores.
     /// </summary>
-    public class userk
+    public class User
     {
         public string machine;
         public string name;
