@@ -35,8 +35,8 @@ namespace Alpha_Build
             {
                 // This cast assumes the editor's first control holds the toolbar as its second
                 // child. Any other layout throws an InvalidCastException here.
-                ToolStrip simToolstrip = (ToolStrip)Instances.DocumentEditor.Controls[0].Controls[1];
-                if (simToolstrip.Items.Find("alpha-build", false).Length == 0)
+                ToolStrip toolstrip = (ToolStrip)Instances.DocumentEditor.Controls[0].Controls[1];
+                if (toolstrip.Items.Find("alpha-build", false).Length == 0)
                 {
                     AddMenu();
                     AddButton();
@@ -92,7 +92,7 @@ namespace Alpha_Build
         private static void AddButton()
         {
             ToolStrip toolstrip = (ToolStrip)Instances.DocumentEditor.Controls[0].Controls[1];
-            List<BTN> BuTtN = new List<BTN>
+            List<BTN> buttons = new List<BTN>
             {
                 new BTN("Sync/Reset", Alpha_Build.Properties.Resources.sync24w, Kernel.AlphaManager.SYNC),
                 new BTN("Register", Alpha_Build.Properties.Resources.usersSet24w, Kernel.AlphaManager.CreateUser),
@@ -103,7 +103,7 @@ namespace Alpha_Build
                 new BTN("Refresh", Alpha_Build.Properties.Resources.ALPHA_224w, Kernel.AlphaManager.Reset),
             };
 
-            foreach (var s in BuTtN)
+            foreach (var s in buttons)
             {
                 // All buttons share the name "alpha-build", which is the key that Items.Find
                 // searches for. Each lambda captures its own loop variable, so each button runs
@@ -139,8 +139,7 @@ namespace Alpha_Build
         {
             ToolStripItem tsi = sender as ToolStripItem;
             RhinoApp.WriteLine(tsi.Text);
-            string text;
-            switch (text = tsi.Text)
+            switch (tsi.Text)
             {
                 case "Refresh":
                     Kernel.AlphaManager.Reset();
@@ -155,7 +154,7 @@ namespace Alpha_Build
         /// Flips the item's check mark and mirrors it into ANAME. ToString on a menu item returns
         /// its Text.
         /// </summary>
-        private static void OnMenuClickII(object sender, EventArgs e)
+        private static void OnToggleClick(object sender, EventArgs e)
         {
             ToolStripMenuItem tsmi = sender as ToolStripMenuItem;
             if (tsmi.Checked)
@@ -174,7 +173,7 @@ namespace Alpha_Build
 
         private static void AddMenuItem(ToolStripMenuItem menu, string name, bool selected)
         {
-            ToolStripMenuItem tsmi = new ToolStripMenuItem(name, null, OnMenuClickII)
+            ToolStripMenuItem tsmi = new ToolStripMenuItem(name, null, OnToggleClick)
             {
                 Checked = selected
             };

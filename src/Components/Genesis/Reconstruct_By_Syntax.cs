@@ -55,7 +55,7 @@ namespace Alpha_Build.Components.Genesis
         }
         #endregion
 
-        Rectangle3d MR(Frame arg) => new Rectangle3d(arg.Location.ToPlane(), arg.X.Demodularize(), arg.Y.Demodularize());
+        Rectangle3d ToRectangle(Frame arg) => new Rectangle3d(arg.Location.ToPlane(), arg.X.Demodularize(), arg.Y.Demodularize());
         #region Menu
         public override Guid ComponentGuid
             => new Guid("4338F4E4-5BF5-487C-A832-16849D65572D");

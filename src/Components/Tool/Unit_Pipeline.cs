@@ -77,18 +77,18 @@ namespace Alpha_Build.Components.Tool
             RemoveHandlers();
             RhinoDoc.EndOpenDocument += OnEndOpenDocument;
             Command.UndoRedo += OnUndoRedo;
-            RhinoDoc.AddRhinoObject += OnObjectAdded;
-            RhinoDoc.DeleteRhinoObject += OnObjectAdded;
-            RhinoDoc.UndeleteRhinoObject += OnObjectAdded;
+            RhinoDoc.AddRhinoObject += OnObjectChanged;
+            RhinoDoc.DeleteRhinoObject += OnObjectChanged;
+            RhinoDoc.UndeleteRhinoObject += OnObjectChanged;
         }
 
         void RemoveHandlers()
         {
             RhinoDoc.EndOpenDocument -= OnEndOpenDocument;
             Command.UndoRedo -= OnUndoRedo;
-            RhinoDoc.AddRhinoObject -= OnObjectAdded;
-            RhinoDoc.DeleteRhinoObject -= OnObjectAdded;
-            RhinoDoc.UndeleteRhinoObject -= OnObjectAdded;
+            RhinoDoc.AddRhinoObject -= OnObjectChanged;
+            RhinoDoc.DeleteRhinoObject -= OnObjectChanged;
+            RhinoDoc.UndeleteRhinoObject -= OnObjectChanged;
         }
 
         void OnEndOpenDocument(object sender, DocumentOpenEventArgs e)
@@ -117,7 +117,7 @@ namespace Alpha_Build.Components.Tool
         /// Add, delete and undelete all come here; they only set the flag and never expire
         /// directly.
         /// </summary>
-        void OnObjectAdded(object sender, RhinoObjectEventArgs e)
+        void OnObjectChanged(object sender, RhinoObjectEventArgs e)
         {
             if (!(e.TheObject is InstanceObject a) || !AlphaExtend.IsAlpha(a))
                 return;
