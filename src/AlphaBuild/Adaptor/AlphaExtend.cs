@@ -16,7 +16,7 @@ namespace Alpha_Build.AlphaBuild.Adaptor
         /// a scale of about 1.154. A length of 0 divides by zero and gives NaN, not an exception.
         /// </summary>
         public static double GetModularScale(this double x, out int module)
-            => 1.0 * (module = x.Modularize()) / x;
+            => Arrangement.Building.GlobalScope * (module = x.Modularize()) / x;
         public static bool IsAlpha(this InstanceObject a)
             => a.InstanceDefinition.Name.StartsWith("Alpha") ;
 
@@ -45,7 +45,7 @@ namespace Alpha_Build.AlphaBuild.Adaptor
         /// grip on any of the eight half-sides.
         /// </summary>
         public static Vector3d Hemi_Vector(this Octon x, double alongen, double offseten)
-            => x.Valuel switch {
+            => x.Value switch {
                 0 => new Vector3d(alongen, offseten, 0),
                 1 => new Vector3d(-alongen, offseten, 0),
                 2 => new Vector3d(-offseten, alongen, 0),
@@ -60,7 +60,7 @@ namespace Alpha_Build.AlphaBuild.Adaptor
         /// 2 and 3.5 becomes 4.
         /// </summary>
         public static int Modularize(this double x) 
-            => ((int)System.Math.Round(x / 1.0));
+            => ((int)System.Math.Round(x / Arrangement.Building.GlobalScope));
         public static Point3d UnitCenter(this HemiTarget a)
             => a.Owner.Center;
         public static Plane ToPlane(this Point3d a)
@@ -78,7 +78,7 @@ namespace Alpha_Build.AlphaBuild.Adaptor
         public static Frame ToFrame(this BoundingBox a) 
             => new Frame(a.Min.X.Modularize(), a.Min.Y.Modularize(), a.Diagonal.X.Modularize(), a.Diagonal.Y.Modularize());
         public static double Demodularize(this int a)
-            => a*1.0;
+            => a*Arrangement.Building.GlobalScope;
         public static Plane ToPlane(this XY a)
         {
             Plane p = Plane.WorldXY;
@@ -100,7 +100,7 @@ namespace Alpha_Build.AlphaBuild.Adaptor
         /// coordinates.
         /// </summary>
         public static XY AlphaPoint(this Point3d x)
-            => new XY((int)System.Math.Round(x.X / 1.0), (int)System.Math.Round(x.Y / 1.0));
+            => new XY((int)System.Math.Round(x.X / Arrangement.Building.GlobalScope), (int)System.Math.Round(x.Y / Arrangement.Building.GlobalScope));
         /// <summary>
         /// Returns the existing index when x is present. Otherwise it appends x and returns the new
         /// last index, so values stay unique.

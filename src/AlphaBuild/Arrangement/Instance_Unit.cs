@@ -74,7 +74,7 @@ namespace Alpha_Build.AlphaBuild.Arrangement
         /// <summary>
         /// Units without an anchored owner serialise without order or datum.
         /// </summary>
-        public SyntaxCell ToSyntax() => (Anchor?.Owner == null) ? new SyntaxCell(Proxy.ToString(), Orientation) : new SyntaxCell(Anchor.Order, Proxy.ToString(), Orientation , new SyntaxDatum((HemiTarget)Anchor));
+        public SyntaxCell ToSyntax() => (Anchor?.Owner == null) ? new SyntaxCell(Proxy.ToString(), Orientation) : new SyntaxCell(Anchor.Order, Proxy.ToString(), Orientation , new SyntaxDatum(Anchor));
         public override string ToString() => $"#{Id:00}  {Orientation} [{Proxy}]";
 
         public int CompareTo(Instance_Unit other)

@@ -23,12 +23,12 @@ namespace Alpha_Build.AlphaBuild.Arrangement
 
         public ProxyNamer(string t)
         {
-            var ast = ProxyFormat.Match(t);
-            Matched = ast.Success;
+            var match = ProxyFormat.Match(t);
+            Matched = match.Success;
             // On a failed match, Core, X and Y stay at their defaults.
             if (!Matched) return;
-            Core = ast.Success ? ast.Value : Regex.Replace(t, @"[\s-]", "_");
-            var grp = ast.Groups;
+            Core = match.Success ? match.Value : Regex.Replace(t, @"[\s-]", "_");
+            var grp = match.Groups;
             Core = grp["core"].Value;
             // Non-numeric size text leaves the value at 0.
             int.TryParse(grp["X"].Value, out X);

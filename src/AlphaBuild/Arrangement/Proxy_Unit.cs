@@ -127,7 +127,7 @@ namespace Alpha_Build.AlphaBuild.Arrangement
 
             // Transforms apply right to left: the translation runs first, then the scale.
             Transform prep = Transform.Scale(Plane.WorldXY, scaleX, scaleY, 1
-                ) * Transform.Translation((Vector3d)(-FitBox.Min)); ;
+                ) * Transform.Translation((Vector3d)(-FitBox.Min));
             Server.TransformBlock(Def, prep);
             var generated = new ProxyNamer(Def.Name, ix, iy);
             string name = $"{ProxyNamer.Prefix} {generated}";

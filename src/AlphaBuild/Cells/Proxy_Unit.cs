@@ -111,7 +111,7 @@ namespace Alpha_Build.AlphaBuild.Cells
             // gives "120x60".
             string size = $"{x*100:0}x{y*100:0}";
             namedSize=new NamedSize((int)(x * 100), (int)(y * 100));
-            string newName = $"AlphaBuild_Unit {namedCore} {size}";
+            string newName = $"{Prefix} {namedCore} {size}";
             Server.RenameBlock(DEF, newName, "AlphaBuild_Unit Rhino-Block");
             // The flag stops the block from being scaled and renamed again the next time it is
             // loaded.
@@ -133,7 +133,7 @@ namespace Alpha_Build.AlphaBuild.Cells
             System.Text.RegularExpressions.Group group = proxyname.Match(def.Name).Groups["core"];
             string core = group.Success ? group.Value : Regex.Replace(def.Name, @"[\s-]", "");
             string size = $"{x * 100:0}x{y * 100:0}";
-            string name = "AlphaBuild_Unit " + core + " " + size;
+            string name = Prefix + " " + core + " " + size;
             Server.RenameBlock(def, name, Prefix);
             def.UserDictionary.Set(Termin.Alpha_Valid.ToString(), true);
             def.UserDictionary.Set(Termin.Scope.ToString(), size);

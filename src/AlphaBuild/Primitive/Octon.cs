@@ -12,7 +12,7 @@ namespace Alpha_Build.AlphaBuild.Primitive
         /// <summary>
         /// Equals Side*2 plus 1 when Alternate is set, so Side 3 with Alternate gives 7.
         /// </summary>
-        public int Valuel => (Alternate ? 1 : 0) + (Side.Value * 2);
+        public int Value => (Alternate ? 1 : 0) + (Side.Value * 2);
 
         public QM Corner => Side + (QM)(Alternate ? 1 : 0);
 
@@ -30,8 +30,7 @@ namespace Alpha_Build.AlphaBuild.Primitive
 
         public override string ToString()
         {
-            var z = Side;
-            return z + (Alternate ? "!" : " ");
+            return Side + (Alternate ? "!" : " ");
         }
     }
 }

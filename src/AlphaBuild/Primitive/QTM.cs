@@ -198,7 +198,7 @@ namespace Alpha_Build.AlphaBuild.Primitive
       D.ToVector() * scale
    };
 
-        public Vector3d[] ToScaledVectors() => ToScaledVectors(1);
+        public Vector3d[] ToScaledVectors() => ToScaledVectors(1 / Arrangement.Building.GlobalScope);
 
         /// <summary>
         /// Corner i of the result is a copy of this corner at q.GetInstanceQ(i).
@@ -210,8 +210,8 @@ namespace Alpha_Build.AlphaBuild.Primitive
         public QuadCorner Transfomed(QTM q, XY zeroNode)
         {
             var trans = Cycled(q);
-            var @delta = zeroNode - this[(QM)0];
-            trans.Translate(@delta);
+            var delta = zeroNode - this[(QM)0];
+            trans.Translate(delta);
             return trans;
         }
 

@@ -155,7 +155,7 @@ namespace Alpha_Build.AlphaBuild.Syntax
         /// <summary>
         /// Divides the number by 100 with integer division, so 350 becomes 3.
         /// </summary>
-        private static int parser(Match m, string c) => (int)(1.0 * int.Parse(m.Groups[c].Value) / 1 / 100);
+        private static int parser(Match m, string c) => (int)(int.Parse(m.Groups[c].Value) / Arrangement.Building.GlobalScope / 100);
 
         /// <summary>
         /// Reads text such as "core 300x600" into a NamedXy of 3x6 named "core". Returns null when

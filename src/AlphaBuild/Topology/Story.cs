@@ -80,18 +80,18 @@ namespace Alpha_Build.AlphaBuild.Topology
             jointTopology.Cleanup(first);
             trimmingQ.Enqueue(first);
             first.Anchor = new AnchorFuse();
-            int i1 = 1;
+            int order = 1;
             // Breadth-first walk over the common joints. Each successful Internalize takes the
             // next running number and queues the neighbour, so unreached units keep a null anchor.
             while (trimmingQ.Any())
             {
                 Instance_Unit unit = trimmingQ.Dequeue();
                 jointTopology.Cleanup(unit);
-                foreach (var tar in jointTopology[unit])
+                foreach (var fuse in jointTopology[unit])
                 {
-                    if (!tar.Internalize(i1, out var neighbor)) continue;
+                    if (!fuse.Internalize(order, out var neighbor)) continue;
                     trimmingQ.Enqueue(neighbor);
-                    i1++;
+                    order++;
                 }
             }
             // Removes units not connected to the first unit, then orders the rest by anchor order.
@@ -112,15 +112,15 @@ namespace Alpha_Build.AlphaBuild.Topology
             // Every unit gets an entry, even one without shared corners. Each unit sharing a grid
             // point receives a fuse to every other joint there.
             JointTopology t = new JointTopology(this.ToDictionary(i => i, i => new List<Fuse>()));
-            foreach (var pair in Grid.Values)
+            foreach (var gridPoint in Grid.Values)
             {
-                if (pair.Count < 2) continue;
-                List<Joint> joints = pair.ToList();
+                if (gridPoint.Count < 2) continue;
+                List<Joint> joints = gridPoint.ToList();
                 foreach (var vertex in joints)
                 {
-                    List<Joint> j = joints.ToList();
-                    j.Remove(vertex);
-                    t[vertex.Owner].AddRange(j.Select(i => new Fuse(vertex, i)));
+                    List<Joint> others = joints.ToList();
+                    others.Remove(vertex);
+                    t[vertex.Owner].AddRange(others.Select(i => new Fuse(vertex, i)));
                 }
             }
             return t;
@@ -131,16 +131,16 @@ namespace Alpha_Build.AlphaBuild.Topology
         public JointTopology CreateCommonJointTopology()
         {
             JointTopology t = new JointTopology(this.ToDictionary(i => i, i => new List<Fuse>()));
-            foreach (var pair in Grid.Values)
+            foreach (var gridPoint in Grid.Values)
             {
-                if (pair.Count < 2) continue;
-                List<Joint> joints = pair.ToList();
+                if (gridPoint.Count < 2) continue;
+                List<Joint> joints = gridPoint.ToList();
                 foreach (var vertex in joints)
                 {
-                    List<Joint> j = joints.ToList();
-                    j.Remove(vertex);
+                    List<Joint> others = joints.ToList();
+                    others.Remove(vertex);
                     t[vertex.Owner].AddRange(
-                        j.Select(i => new Fuse(vertex, i))
+                        others.Select(i => new Fuse(vertex, i))
                         .Where(i => i.IsCommon()));
                 }
             }

@@ -74,17 +74,17 @@ namespace Alpha_Build.Kernel.Primitive.Frames
 		{
 			var sm = SizeParser.Match(s);
 			if (!sm.Success) return null;
-			var line = new Frame(parser(sm, "x"), parser(sm, "y"));
+			var frame = new Frame(parser(sm, "x"), parser(sm, "y"));
 			var lm = LocParser.Matches(s);
 			// Needs two numbers for a location; otherwise it stays at the origin.
 			if (lm.Count >= 2)
 			{
 				var v = int.Parse(lm[0].Value);
 				var u = int.Parse(lm[1].Value);
-				line.Location.Set(v, u);
+				frame.Location.Set(v, u);
 			}
 
-			return line;
+			return frame;
 		}
 
 		private static int parser(Match m, string c) => int.Parse(m.Groups[c].Value);
