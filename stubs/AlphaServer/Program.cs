@@ -80,7 +80,7 @@ namespace AlphaServer
             return (404, new JObject { ["error"] = $"no route {method} {path}" });
         }
 
-        static JArray Set(string name) => (JArray)Data[name];
+        static JArray Collection(string name) => (JArray)Data[name];
 
         static int NextId(JArray a) => (a.Select(r => (int?)r["id"]).Max() ?? 0) + 1;
 
@@ -91,7 +91,7 @@ namespace AlphaServer
         /// </summary>
         static JObject Authorize(JObject u)
         {
-            var users = Set("users");
+            var users = Collection("users");
             var user = users.OfType<JObject>().FirstOrDefault(r => (string)r["machine"] == (string)u["machine"]);
             var state = user == null ? "registered" : "updated";
             if (user == null)
@@ -106,7 +106,7 @@ namespace AlphaServer
 
         static JObject AddUser(JObject u)
         {
-            var users = Set("users");
+            var users = Collection("users");
             var user = new JObject { ["id"] = NextId(users), ["machine"] = u["machine"], ["name"] = u["name"], ["type"] = u["type"] };
             users.Add(user);
             Save();
@@ -119,7 +119,7 @@ namespace AlphaServer
         /// </summary>
         static JArray InjectLayers(JArray records)
         {
-            var layers = Set("layers");
+            var layers = Collection("layers");
             foreach (var r in records.OfType<JObject>())
             {
                 var id = (int?)r["id"] ?? -1;

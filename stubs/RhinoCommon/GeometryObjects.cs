@@ -61,7 +61,7 @@ namespace Rhino.Geometry
 
         /// <summary>
         /// Gives one region holding copies of the given curves; the regions are not worked out
-        /// (nothing in the plug-in's jobs calls this).
+        /// (only GH_Story.ExteriorBoundary, which nothing calls, uses this).
         /// </summary>
         public static CurveBooleanRegions CreateBooleanRegions(IEnumerable<Curve> curves, Plane plane, IEnumerable<Point3d> points, bool combineRegions, double tolerance)
             => new CurveBooleanRegions(curves.Select(c => c.DuplicateCurve()).ToArray());

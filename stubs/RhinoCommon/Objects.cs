@@ -33,12 +33,18 @@ namespace Rhino.DocObjects
         public int Index { get; internal set; } = -1;
         public virtual string Name { get; set; }
     }
+}
 
-    public class InstanceDefinitionGeometry : ModelComponent
+namespace Rhino.Geometry
+{
+    public class InstanceDefinitionGeometry : Rhino.DocObjects.ModelComponent
     {
         public string Description { get; set; } = "";
     }
+}
 
+namespace Rhino.DocObjects
+{
     /// <summary>A block definition of a document: its objects are kept in definition space.</summary>
     public class InstanceDefinition : InstanceDefinitionGeometry
     {
@@ -106,8 +112,6 @@ namespace Rhino.DocObjects
             Selected = on;
             return 1;
         }
-
-        /// <summary>0 when not selected, 1 when selected.</summary>
     }
 
     public class InstanceObject : RhinoObject

@@ -43,7 +43,7 @@ namespace Alpha_Build.Tests
             Assert.Equal("Push Unit", shown.Title);
             Assert.Same(RhinoEtoApp.MainWindow, shown.Owner);
             var layout = shown.Children.OfType<AlphaLayout>().Single();
-            Assert.Equal("SetUnitForm", layout.GetType().Name);
+            Assert.IsType<SetUnitForm>(layout);
             Assert.Contains(layout.Children, c => c is Eto.Forms.CheckBoxList);
         }
 
@@ -51,17 +51,16 @@ namespace Alpha_Build.Tests
         public void Pull_Units_opens_Get_Unit()
         {
             shown = null;
-            // The toolbar's "Pull Units" button runs ShowDialog<GetUnitForm>() (the form is internal).
-            typeof(AlphaManager).GetMethod(nameof(AlphaManager.ShowDialog)).MakeGenericMethod(Form("GetUnitForm"))
-                .Invoke(null, new object[] { null });
+            // The toolbar's "Pull Units" button runs ShowDialog<GetUnitForm>().
+            AlphaManager.ShowDialog<GetUnitForm>();
             Assert.Equal("Get Unit", shown.Title);
-            Assert.Equal("GetUnitForm", shown.Children.OfType<AlphaLayout>().Single().GetType().Name);
+            Assert.IsType<GetUnitForm>(shown.Children.OfType<AlphaLayout>().Single());
         }
 
         [Fact]
         public void AlphaUI_OK_runs_OkTask_and_Abort_runs_AbortTask()
         {
-            var dialog = new AlphaUI((AlphaLayout)Activator.CreateInstance(Form("SetUnitForm")));
+            var dialog = new AlphaUI(new SetUnitForm());
             var buttons = dialog.Children.OfType<Eto.Forms.Button>().Where(i => i.Parent == dialog.Content).ToList();
             Assert.Equal(new[] { "OK", "Abort" }, buttons.Select(i => i.Text));
 
@@ -73,7 +72,7 @@ namespace Alpha_Build.Tests
         public async Task Form_CreatePrototype_button_runs_CreateUser()
         {
             await Host.NewDoc();
-            var form = (Eto.Forms.Form)Activator.CreateInstance(Form("Form_CreatePrototype"));
+            var form = new Form_CreatePrototype();
             var push = form.Children.OfType<Eto.Forms.Button>().Single();
             Assert.Equal("Push !", push.Text);
 
@@ -119,8 +118,6 @@ namespace Alpha_Build.Tests
                 form.Close();
             }
         }
-
-        private static Type Form(string name) => typeof(AlphaLayout).Assembly.GetType("Alpha_Build.Forms." + name, true);
 
         /// <summary>Runs the action with the console's output captured (and its input given); gives the output.</summary>
         private static string Console(Action action, string input = "")
