@@ -488,14 +488,14 @@ namespace Alpha_Build.Kernel
 
         }
 
-        private static void go(string message) => RhinoApp.WriteLine(message);
+        private static void Print(string message) => RhinoApp.WriteLine(message);
 
         public static void PrepareToPushUnit()
         {
             var objs = doc.Objects.GetSelectedObjects(false, false).ToList();
             if (!objs.Any())
             {
-                go("Please select on one or a set of blocks or objects!!!");
+                Print("Please select on one or a set of blocks or objects!!!");
                 return;
             }
             var data = new AlphaLayout.TransferingData();
